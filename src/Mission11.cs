@@ -1,0 +1,39 @@
+using UnityEngine;
+using System.Collections;
+using System;
+
+/// <summary>
+/// Counts rocket kills of asteroids on layer 9 toward a goal of 15.
+/// </summary>
+public class Mission11 : Mission
+{
+    protected override IEnumerator MainRoutine()
+    {
+        missionGoalValue = 15;
+        Rocket.OnEnemyHit += MissionAction;
+        yield return null;
+    }
+
+    void OnDestroy()
+    {
+        Rocket.OnEnemyHit -= MissionAction;
+    }
+
+
+    protected void MissionAction(GameObject target)
+    {
+        if (target.tag == "asteroid" || target.tag == "asteroid_large")
+        {
+            // Only a layer 9 asteroid counts, and only the first one after subscribing before the
+            // handler removes itself.
+            if (target.layer == 9 && !isCompleted)
+            {
+                Rocket.OnEnemyHit -= MissionAction;
+                var currentProgress = LoadDataInt();
+                missionCurrentValue = currentProgress + 1;
+                SaveDataInt((int)missionCurrentValue);
+                Progress = GameExtensions.GetPercentage(missionCurrentValue, missionGoalValue);
+            }
+        }
+    }
+}
