@@ -11,7 +11,7 @@ public class Asteroid : MonoBehaviour
     #endregion
 
     #region enums
-    public enum AsteroidType { small, medium, big }
+    public enum AsteroidType { small, medium, big, Orbital }
     #endregion
 
     #region vars

@@ -123,6 +123,8 @@ public class AsteroidThemeManager : MonoBehaviour
     public static event AsteroidThemeEventHandler OnFadeFinished;
 }
 
+public delegate void AsteroidThemeEventHandler(object source, AsteroidThemeEventArgs e);
+
 public class AsteroidThemeEventArgs : EventArgs
 {
     private String EventInfo;

@@ -20,7 +20,8 @@ public class BonusItem : MonoBehaviour
         nuclearBomb,
         bonusRockets,
         coinMagnet,
-        whiteHole
+        whiteHole,
+        coin
     };
 
     public delegate void BonusItemEventsHandler(bonusItemType t);

@@ -36,7 +36,7 @@ public class GameStartManager : MonoBehaviour
         Time.timeScale = 1f;
 
         InitializeGooglePlay();
-        GameExtensions.GameLaunchesCounter();
+        GameExtensions.GameLaunchesCounter(true);
         OptionsController.OnMusicStateChanged += OptionsController_OnMusicStateChanged;
         // Keeps the screen awake during play, since tap or tilt control may leave the touch screen
         // idle for long stretches.

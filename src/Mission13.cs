@@ -11,23 +11,23 @@ public class Mission13 : Mission
     {
         missionGoalValue = 1;
 
-        // The handler removes itself on the first pirate death, so one MainRoutine run counts at
+        // The handler removes itself on the first boss death, so one MainRoutine run counts at
         // most one kill.
-        Pirate.OnPirateDie += MissionAction;
+        Boss.OnBossDie += MissionAction;
 
         yield return null;
     }
 
     void OnDestroy()
     {
-        Pirate.OnPirateDie -= MissionAction;
+        Boss.OnBossDie -= MissionAction;
     }
 
     protected void MissionAction()
     {
         if (!isCompleted)
         {
-            Pirate.OnPirateDie -= MissionAction;
+            Boss.OnBossDie -= MissionAction;
 
             int currentStoreResult = LoadDataInt();
 

@@ -89,7 +89,7 @@ public class MusicController: MonoBehaviour {
         }
         audio.volume = maxAudioVolume;
         // The argument is clip length minus fade-out, e.g. a 60 s clip with fade-out 1 gives 59.
-        yield return DravaNix.WaitForUnscaledSeconds(audio.clip.length - fadeOutDuration);
+        yield return GeekyExtensions.WaitForUnscaledSeconds(audio.clip.length - fadeOutDuration);
 
         if (fadeOutDuration > 0)
         {

@@ -514,7 +514,7 @@ public class PlayerController : MonoBehaviour
     /// <summary>
     /// Increases near coin pickup radius.
     /// </summary>
-    public void ActivateCoinMagnet(float duration)
+    public void ActivateCoinMagnet(float duration = 10)
     {
         StartCoroutine(CR_CoinMagnet(duration));
     }
@@ -555,7 +555,7 @@ public class PlayerController : MonoBehaviour
     }
     public bool ignoresBlackHoles { get; private set; }
 
-    public void IgnoreBlackHoles(float duration)
+    public void IgnoreBlackHoles(float duration = 10)
     {
         StartCoroutine(CR_IgnoreBlackHoles(duration));
     }

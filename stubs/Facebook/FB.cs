@@ -1,0 +1,110 @@
+// Stand-in for the old Facebook SDK for Unity (FB, FBResult and the delegates in the global
+// namespace, Facebook.HttpMethod): a sign-in stand-in with a small in-memory Graph. POST /me/scores
+// stores the user's score, GET /{AppId}/scores returns the stored scores with the users it knows,
+// other paths answer an error. The invite dialog answers with the friends the host's user picked.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public delegate void FacebookDelegate(FBResult result);
+public delegate void InitDelegate();
+public delegate void HideUnityDelegate(bool isUnityShown);
+
+public enum OGActionType { Send, AskFor, Turn }
+
+public class FBResult
+{
+    internal FBResult(string text, string error = null)
+    {
+        Text = text;
+        Error = error;
+    }
+
+    public string Error { get; }
+    public string Text { get; }
+    public Texture2D Texture => null;
+}
+
+public static class FB
+{
+    const string LocalUserId = "100001", LocalUserName = "You";
+    static string userId;
+    internal static Dictionary<string, string> users = new Dictionary<string, string> { { LocalUserId, LocalUserName } };
+    internal static Dictionary<string, int> scores = new Dictionary<string, int>();
+    internal static string[] pickedFriends;
+    internal static List<string> posts = new List<string>();
+    internal static int activations;
+
+    public static bool IsInitialized { get; private set; }
+    public static bool IsLoggedIn => userId != null;
+    public static string AppId => "700000000000007";
+    public static string UserId => userId ?? "";
+
+    internal static void AddFriend(string id, string name, int score)
+    {
+        users[id] = name;
+        scores[id] = score;
+    }
+
+    public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
+    {
+        IsInitialized = true;
+        onInitComplete?.Invoke();
+    }
+
+    public static void ActivateApp() => activations++;
+
+    public static void Login(string scope = "", FacebookDelegate callback = null)
+    {
+        if (Engine.declineNextSignIn)
+        {
+            Engine.declineNextSignIn = false;
+            callback?.Invoke(new FBResult("{\"cancelled\":true}", "Login cancelled"));
+            return;
+        }
+        userId = LocalUserId;
+        callback?.Invoke(new FBResult("{\"user_id\":\"" + userId + "\"}"));
+    }
+
+    public static void Logout() => userId = null;
+
+    public static void API(string query, Facebook.HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
+    {
+        FBResult result;
+        if (method == Facebook.HttpMethod.POST && query == "/me/scores" && IsLoggedIn && formData != null && int.TryParse(formData["score"], out int score))
+        {
+            scores[userId] = score;
+            result = new FBResult("true");
+        }
+        else if (method == Facebook.HttpMethod.GET && query == "/" + AppId + "/scores")
+        {
+            var data = scores.Where(s => s.Key != LocalUserId || IsLoggedIn).OrderByDescending(s => s.Value)
+                .Select(s => "{\"user\":{\"id\":\"" + s.Key + "\",\"name\":\"" + users[s.Key] + "\"},\"score\":" + s.Value + "}");
+            result = new FBResult("{\"data\":[" + string.Join(",", data) + "]}");
+        }
+        else result = new FBResult("{}", "Unsupported request: " + method + " " + query);
+        callback?.Invoke(result);
+    }
+
+    public static void AppRequest(string message, OGActionType? actionType, string objectId, string[] to, string data = "", string title = "", FacebookDelegate callback = null)
+    {
+        var picked = pickedFriends;
+        pickedFriends = null;
+        string text = picked == null || picked.Length == 0 ? "{\"cancelled\":true}"
+            : "{\"request\":\"" + (posts.Count + 1) + "\",\"to\":[" + string.Join(",", picked.Select(f => "\"" + f + "\"")) + "]}";
+        callback?.Invoke(new FBResult(text));
+    }
+
+    public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "", string linkDescription = "", string picture = "",
+        string mediaSource = "", string actionName = "", string actionLink = "", string reference = "", Dictionary<string, string[]> properties = null, FacebookDelegate callback = null)
+    {
+        posts.Add(linkCaption);
+        Engine.Out.WriteLine("Facebook post: " + linkName + " |" + linkCaption + " | " + link + " | " + picture);
+        callback?.Invoke(new FBResult("{\"id\":\"post" + posts.Count + "\"}"));
+    }
+}
+
+namespace Facebook
+{
+    public enum HttpMethod { GET, POST, DELETE }
+}

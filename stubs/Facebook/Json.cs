@@ -1,0 +1,43 @@
+// Stand-in for the MiniJSON parser shipped with the Facebook SDK (Facebook.MiniJSON and MiniJSON):
+// parses JSON with System.Text.Json into dictionaries, lists, strings, longs, doubles and bools.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace Facebook.MiniJSON
+{
+    public static class Json
+    {
+        public static object Deserialize(string json)
+        {
+            if (json == null) return null;
+            try
+            {
+                using (var doc = JsonDocument.Parse(json)) return Convert(doc.RootElement);
+            }
+            catch (JsonException) { return null; }
+        }
+
+        static object Convert(JsonElement e)
+        {
+            switch (e.ValueKind)
+            {
+                case JsonValueKind.Object: return e.EnumerateObject().ToDictionary(p => p.Name, p => Convert(p.Value));
+                case JsonValueKind.Array: return e.EnumerateArray().Select(Convert).ToList();
+                case JsonValueKind.String: return e.GetString();
+                case JsonValueKind.Number: return e.TryGetInt64(out long l) ? (object)l : e.GetDouble();
+                case JsonValueKind.True: return true;
+                case JsonValueKind.False: return false;
+                default: return null;
+            }
+        }
+    }
+}
+
+namespace MiniJSON
+{
+    public static class Json
+    {
+        public static object Deserialize(string json) => Facebook.MiniJSON.Json.Deserialize(json);
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game for a test as a new start of the app on the phone: every static of the engine
+/// stand-ins, the scripts and the host back to its first value, and empty PlayerPrefs unless the
+/// test relaunches on the prefs of the last launch.
+/// </summary>
+static class Play
+{
+    public static void Launch(bool keepPrefs = false)
+    {
+        string saved = Path.GetTempFileName();
+        if (keepPrefs) PlayerPrefs.Save(saved);
+        foreach (var assembly in new[] { typeof(UnityEngine.Object).Assembly, typeof(GameMechanics).Assembly, typeof(Session).Assembly })
+            Reset(assembly);
+        if (keepPrefs) PlayerPrefs.Load(saved);
+        File.Delete(saved);
+        Session.Start();
+        Session.Seconds(0.5f);
+    }
+
+    static void Reset(Assembly assembly)
+    {
+        var types = assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition && !t.FullName.Contains('<')).ToList();
+        foreach (var t in types)
+            foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+        foreach (var t in types.Where(t => t.TypeInitializer != null))
+        {
+            // Invoking a type initializer through reflection does nothing once it has run; a call
+            // in IL runs it again.
+            var rerun = new DynamicMethod("rerun", null, null, t.Module, true);
+            var il = rerun.GetILGenerator();
+            il.Emit(OpCodes.Call, t.TypeInitializer);
+            il.Emit(OpCodes.Ret);
+            ((Action)rerun.CreateDelegate(typeof(Action)))();
+        }
+    }
+
+    public static bool Shows(string text) => Session.Screen().Contains(text);
+}
