@@ -13,6 +13,17 @@ static class Report
         var powerups = new StoreAsset().GetGoods().Where(g => StoreAsset.PowerUps_Category.GoodItemIds.Contains(g.ItemId))
             .Select(g => g.Name + " " + GameExtensions.GetPowerUpItemAmount(g.ItemId));
         sb.AppendLine("power-ups: " + string.Join(", ", powerups));
+        var run = GameMechanics.instance;
+        var ship = PlayerController.instance;
+        if (run != null && ship != null)
+            sb.AppendLine("run: score " + run.game_PlayerScore.ToString("0") + ", coins caught " + run.game_PlayerPoints + ", ship " + ship.ShipType +
+                " HP " + ship.HP.ToString("0.##") + "/" + ship.BaseHP.ToString("0.##") + (ship.isAlive ? "" : " (dead)") + (ship.isInvlunerable ? " (invulnerable)" : "") +
+                " at x " + ship.transform.position.x.ToString("0.00") + ", theme " + AsteroidThemeManager.GetCurrentTheme?.name +
+                (GameMechanics.isBossFight ? ", boss fight" : "") + (run.paused ? ", paused" : "") + (run.game_isGameover == 1 ? ", game over" : ""));
+        if (run != null)
+            sb.AppendLine("on screen: " + string.Join(", ", new[] { "asteroid", "asteroid_large", "point", "blackHole", "boss", "cannon" }
+                .Select(tag => tag + " " + GameObject.FindGameObjectsWithTag(tag).Length)) + ", bonus " + Object.FindObjectsOfType<BonusItem>().Length +
+                ", scrap " + Object.FindObjectsOfType<ScrapMetal>().Length + ", harmless " + Object.FindObjectsOfType<AsteroidHarmless>().Length);
         var missions = Object.FindObjectOfType<MissionController>();
         if (missions != null && missions.ActiveMission != null)
         {

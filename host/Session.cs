@@ -119,11 +119,11 @@ public static class Session
             area = new Rect(parent.x + parent.width * rt.anchorMin.x + rt.offsetMin.x, parent.y + parent.height * rt.anchorMin.y + rt.offsetMin.y, 0, 0);
             area.width = parent.x + parent.width * rt.anchorMax.x + rt.offsetMax.x - area.x;
             area.height = parent.y + parent.height * rt.anchorMax.y + rt.offsetMax.y - area.y;
-            if (area.x >= screen.width || area.y >= screen.height || area.x + area.width <= 0 || area.y + area.height <= 0) yield break;
+            // A faded out or hidden picture hides what is drawn on it.
             var graphic = go.GetComponent<Graphic>();
             if (graphic != null && (!graphic.enabled || graphic.color.a <= 0.01f)) yield break;
         }
-        yield return go;
+        if (area.x < screen.width && area.y < screen.height && area.x + area.width > 0 && area.y + area.height > 0) yield return go;
         foreach (var child in go.transform.children.ToList())
             foreach (var g in Visible(child.gameObject, area)) yield return g;
     }

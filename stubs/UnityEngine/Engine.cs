@@ -400,6 +400,8 @@ namespace UnityEngine
         {
             co.done = true;
             coroutines.Remove(co);
+            // A coroutine that waits for this one goes on at once, as in the engine.
+            foreach (var waiting in coroutines.Where(w => w.waitingFor == co).ToList()) Advance(waiting);
         }
 
         enum Phase { Fixed, Update, EndOfFrame }
