@@ -13,6 +13,9 @@ static class Report
         var powerups = new StoreAsset().GetGoods().Where(g => StoreAsset.PowerUps_Category.GoodItemIds.Contains(g.ItemId))
             .Select(g => g.Name + " " + GameExtensions.GetPowerUpItemAmount(g.ItemId));
         sb.AppendLine("power-ups: " + string.Join(", ", powerups));
+        var music = (MusicController.instance ? MusicController.instance.gameObject : Camera.main ? Camera.main.gameObject : null)?.GetComponent<AudioSource>();
+        if (music != null)
+            sb.AppendLine("music " + music.clip?.name + (music.isPlaying ? " playing" : " not playing") + ", satellites " + Object.FindObjectsOfType<Satellite>().Length);
         var run = GameMechanics.instance;
         var ship = PlayerController.instance;
         if (run != null && ship != null)

@@ -325,9 +325,9 @@ static partial class Scenes
         Set(ui, "rewardTypeLabel", Label(window, "reward", ""));
         Set(ui, "rewardTypeImage", UI("reward_image", window, typeof(Image)).GetComponent<Image>());
         Set(ui, "progressLabel", Label(window, "progress", ""));
-        var complete = UI("completed", window, typeof(Image), typeof(Text));
-        complete.GetComponent<Text>().text = "COMPLETED";
-        complete.GetComponent<Text>().color = new Color(1, 1, 1, 0);
+        var complete = UI("completed", window, typeof(Image));
+        complete.GetComponent<Image>().color = new Color(1, 1, 1, 0);
+        Label(complete.transform, "mark", "COMPLETED");
         Set(ui, "completeImage", complete.GetComponent<Image>());
         Button(window, "btn_Close", "CLOSE", popup.GetComponent<PopupWindow>(), "CloseWindow");
         return Prefab(root);

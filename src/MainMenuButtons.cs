@@ -114,6 +114,8 @@ public class mainMenuButtons : MonoBehaviour
     //ADS BUTTON
     public void ShowAds()
     {
+        if (Advertisement.IsReady())
+            Advertisement.Show();
     }
     // ---------------
 

@@ -15,7 +15,10 @@ public class UIRateDialog : MonoBehaviour
 
     public void RateDialogButton(RateDialogButtonTypes buttonType)
     {
+        if (buttonType == RateDialogButtonTypes.yes)
+            Application.OpenURL("market://details?id=" + Application.identifier);
 
+        GetComponent<PopupWindow>().CloseWindow();
     }
 
     #region Rate dialog buttons

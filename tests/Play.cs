@@ -44,5 +44,12 @@ static class Play
         }
     }
 
+    /// <summary>A second launch: the main menu, with the story seen and no garage.</summary>
+    public static void Menu()
+    {
+        Launch();
+        Launch(keepPrefs: true);
+    }
+
     public static bool Shows(string text) => Session.Screen().Contains(text);
 }
