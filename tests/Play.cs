@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using UnityEngine;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -16,6 +17,7 @@ static class Play
 {
     public static void Launch(bool keepPrefs = false)
     {
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         string saved = Path.GetTempFileName();
         if (keepPrefs) PlayerPrefs.Save(saved);
         foreach (var assembly in new[] { typeof(UnityEngine.Object).Assembly, typeof(GameMechanics).Assembly, typeof(Session).Assembly })
@@ -49,6 +51,26 @@ static class Play
     {
         Launch();
         Launch(keepPrefs: true);
+    }
+
+    /// <summary>The menu's Play: the garage open on its ships, with these coins.</summary>
+    public static void Garage(int coins = 0)
+    {
+        Menu();
+        StoreAsset.COINS_CURRENCY.Give(coins);
+        Session.Tap("btn_Play");
+        Session.Seconds(1);
+    }
+
+    /// <summary>Steps the store's card right until it shows the item.</summary>
+    public static void Card(Soomla.Store.VirtualItem item)
+    {
+        for (int i = 0; i < 10 && StoreItem.Instance.ActiveItem != item; i++)
+        {
+            Session.Tap("btn_Right");
+            Session.Seconds(0.2f);
+        }
+        Assert.Same(item, StoreItem.Instance.ActiveItem);
     }
 
     public static bool Shows(string text) => Session.Screen().Contains(text);
