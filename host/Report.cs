@@ -3,7 +3,7 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>The numbers behind the screen: the player's coins and ship, and a run's score and ship.</summary>
-static class Report
+public static class Report
 {
     public static string State()
     {

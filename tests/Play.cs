@@ -73,5 +73,20 @@ static class Play
         Assert.Same(item, StoreItem.Instance.ActiveItem);
     }
 
+    /// <summary>The garage's start: a run with the ship in use, started some seconds ago.</summary>
+    public static void Run(float seconds = 1.5f, int coins = 0)
+    {
+        Garage(coins);
+        Session.Tap("btn_Start");
+        Session.Seconds(seconds);
+    }
+
+    /// <summary>Drops one of the run's own prefabs just above the ship, so it falls onto it.</summary>
+    public static GameObject DropOnShip(GameObject prefab, float height = 1.2f)
+    {
+        var ship = PlayerController.instance.transform.position;
+        return GameStaticExtensions.Spawn(prefab, new Vector3(ship.x, ship.y + height, 0), Quaternion.identity);
+    }
+
     public static bool Shows(string text) => Session.Screen().Contains(text);
 }
