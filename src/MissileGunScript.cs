@@ -37,7 +37,14 @@ public class MissileGunScript : MonoBehaviour
         // zero.
         for (int i = shotsAmount; i > 0; i--)
         {
-            Instantiate(missilePrefab, new Vector3(Palm.transform.position.x, Palm.transform.position.y + 0.5f, Palm.transform.position.z), Quaternion.identity);
+            GameObject missile = Instantiate(missilePrefab, new Vector3(Palm.transform.position.x, Palm.transform.position.y + 0.5f, Palm.transform.position.z), Quaternion.identity);
+            // Each missile flies at an asteroid that no other missile has locked yet.
+            Asteroid target = System.Array.Find(FindObjectsOfType<Asteroid>(), a => !a.isLocked);
+            if (target != null)
+            {
+                target.isLocked = true;
+                missile.GetComponent<Rocket>().target = target.gameObject;
+            }
             shotsAmount = i - 1;
             GetComponent<Animator>().SetInteger("activeShots", shotsAmount);
             yield return new WaitForSeconds(fireRate);

@@ -88,5 +88,25 @@ static class Play
         return GameStaticExtensions.Spawn(prefab, new Vector3(ship.x, ship.y + height, 0), Quaternion.identity);
     }
 
+    /// <summary>The run's bonus item of that type (the spawner's drops, or its rocket and repair kits).</summary>
+    public static GameObject Bonus(BonusItem.bonusItemType type)
+    {
+        var spawner = BonusSpawner.instance;
+        return spawner.bonusItems.Concat(new[] { spawner.missileBonusItem, spawner.repairBonusItem })
+            .First(b => b.GetComponent<BonusItem>().bonusType == type);
+    }
+
+    /// <summary>Steers with taps under the falling item until the ship has caught it.</summary>
+    public static void Catch(GameObject item)
+    {
+        for (int i = 0; i < 600 && item && item.GetComponent<Collider2D>().enabled; i++)
+        {
+            float dx = item.transform.position.x - PlayerController.instance.transform.position.x;
+            if (Math.Abs(dx) < 0.2f) Session.Frames(1);
+            else Session.Touch(new Vector2(dx > 0 ? 900 : 180, 500), new Vector2(dx > 0 ? 900 : 180, 500), 2);
+        }
+        Assert.False(item && item.GetComponent<Collider2D>().enabled, "the ship did not catch " + item.name);
+    }
+
     public static bool Shows(string text) => Session.Screen().Contains(text);
 }

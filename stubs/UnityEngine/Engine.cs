@@ -52,12 +52,10 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
-            if (c is MonoBehaviour mb)
-            {
-                if (!c.gameObject.isAsset) behaviours.Add(mb);
-            }
+            if (c.gameObject.isAsset) return;
+            if (c is MonoBehaviour mb) behaviours.Add(mb);
             else engineComponents.Add(c);
-            if (suspended == 0 && !loading && !c.gameObject.isAsset && c.gameObject.activeInHierarchy) Wake(c);
+            if (suspended == 0 && !loading && c.gameObject.activeInHierarchy) Wake(c);
         }
 
         /// <summary>Turns a finished object tree into a prefab: never awake, never found, only cloned.</summary>
@@ -66,7 +64,11 @@ namespace UnityEngine
             foreach (var g in Hierarchy(go, false))
             {
                 g.isAsset = true;
-                foreach (var c in g.components) { if (c is MonoBehaviour mb) { behaviours.Remove(mb); pendingStart.Remove(mb); } }
+                foreach (var c in g.components)
+                {
+                    if (c is MonoBehaviour mb) { behaviours.Remove(mb); pendingStart.Remove(mb); }
+                    else engineComponents.Remove(c);
+                }
             }
             roots.Remove(go.transform);
         }
