@@ -1,0 +1,120 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BossTests
+{
+    static int bossDeaths;
+    static void CountDeath() => bossDeaths++;
+
+    /// <summary>Rocket bonuses caught one after another until the boss is gone.</summary>
+    static void FireRocketsAt(Boss boss)
+    {
+        for (int i = 0; i < 20 && boss; i++)
+        {
+            Play.DropOnShip(BonusSpawner.instance.missileBonusItem);
+            Session.Seconds(1.5f);
+        }
+    }
+
+    static Boss Arrive(float score = 1100)
+    {
+        GameMechanics.instance.game_PlayerScore = score;
+        Session.Seconds(0.5f);
+        return Object.FindObjectOfType<Boss>();
+    }
+
+    [Fact]
+    public void AtTheThresholdTheBossArrives_RocketsBringItDown_AndItLeavesACoinBonus()
+    {
+        Play.Run();
+        AsteroidSpawner.instance.enabled = false;
+        Boss boss = null;
+        for (int frame = 0; frame < 115 * 60 && boss == null; frame++)
+        {
+            Session.Frames(1);
+            boss = Object.FindObjectOfType<Boss>();
+        }
+        Assert.InRange(GameMechanics.instance.game_PlayerScore, 800, 1110);
+        Assert.True(GameMechanics.isBossFight);
+        Session.Seconds(2.5f);
+        Assert.Equal("boss_music", MusicController.instance.GetComponent<AudioSource>().clip.name);
+        Assert.True(Play.Shows("says: I am the  Evildrone"));
+        float score = GameMechanics.instance.game_PlayerScore;
+        Session.Seconds(1);
+        Assert.Equal(score, GameMechanics.instance.game_PlayerScore);
+
+        bossDeaths = 0;
+        Boss.OnBossDie += CountDeath;
+        FireRocketsAt(boss);
+        Boss.OnBossDie -= CountDeath;
+        Assert.False(boss);
+        Assert.Equal(1, bossDeaths);
+        Assert.False(GameMechanics.isBossFight);
+        Assert.Contains(Object.FindObjectsOfType<BonusItem>(), b => b.bonusType == BonusItem.bonusItemType.coin);
+        Session.Seconds(3);
+        Assert.True(AsteroidSpawner.instance.enabled);
+    }
+
+    [Fact]
+    public void AfterItsTimeTheBossRetreats()
+    {
+        Play.Run();
+        AsteroidSpawner.instance.enabled = false;
+        var boss = Arrive();
+        Session.Seconds(108);
+        Assert.True(boss);
+        Session.Seconds(8);
+        Assert.False(boss);
+        Assert.False(GameMechanics.isBossFight);
+        Assert.DoesNotContain(Object.FindObjectsOfType<BonusItem>(), b => b.bonusType == BonusItem.bonusItemType.coin);
+    }
+
+    [Fact]
+    public void AnOwnedMonkeyFliesToTheFirstBossAndBlowsUpNinetyPercentOfItsHp()
+    {
+        Play.Launch();
+        Play.Launch(keepPrefs: true);
+        GameExtensions.AddBonusItem(StoreAsset.MONKEY_GOOD.ItemId);
+        Session.Tap("btn_Play");
+        Session.Seconds(1);
+        Session.Tap("btn_Start");
+        Session.Seconds(1.5f);
+        AsteroidSpawner.instance.enabled = false;
+        var boss = Arrive();
+        Session.Seconds(6);
+        Assert.NotNull(Object.FindObjectOfType<Monkey>());
+        Assert.Equal(0, GameExtensions.GetPowerUpItemAmount(StoreAsset.MONKEY_GOOD.ItemId));
+        Session.Seconds(8);
+        Assert.Null(Object.FindObjectOfType<Monkey>());
+        Assert.Equal(0.2f, boss.GetHP(), 3);
+    }
+
+    [Fact]
+    public void AHookThatReachesTheShipZapsAQuarterOfItsHp()
+    {
+        Play.Run();
+        AsteroidSpawner.instance.enabled = false;
+        Arrive();
+        Session.Touch(new Vector2(100, 500), new Vector2(100, 500), 60);
+        Assert.True(PlayerController.instance.transform.position.x < -1.2f);
+        Session.Seconds(6);
+        Assert.Equal(0.75f, PlayerController.instance.HP, 3);
+    }
+
+    [Fact]
+    public void TheNextBossComesAtTheScorePlusTheThreshold()
+    {
+        Play.Run();
+        AsteroidSpawner.instance.enabled = false;
+        var first = Arrive();
+        Session.Seconds(5);
+        FireRocketsAt(first);
+        Assert.False(first);
+        Session.Seconds(1);
+        Assert.Null(Object.FindObjectOfType<Boss>());
+        var second = Arrive(2300);
+        Assert.NotNull(second);
+        Assert.NotSame(first, second);
+    }
+}
