@@ -15,7 +15,7 @@ using Xunit;
 /// </summary>
 static class Play
 {
-    public static void Launch(bool keepPrefs = false)
+    public static void Launch(bool keepPrefs = false, bool declineSignIn = false)
     {
         System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         string saved = Path.GetTempFileName();
@@ -24,6 +24,7 @@ static class Play
             Reset(assembly);
         if (keepPrefs) PlayerPrefs.Load(saved);
         File.Delete(saved);
+        Engine.declineNextSignIn = declineSignIn;
         Session.Start();
         Session.Seconds(0.5f);
     }
@@ -74,9 +75,13 @@ static class Play
     }
 
     /// <summary>The garage's start: a run with the ship in use, started some seconds ago.</summary>
-    public static void Run(float seconds = 1.5f, int coins = 0)
+    public static void Run(float seconds = 1.5f, int coins = 0, bool declineSignIn = false)
     {
-        Garage(coins);
+        Launch();
+        Launch(keepPrefs: true, declineSignIn: declineSignIn);
+        StoreAsset.COINS_CURRENCY.Give(coins);
+        Session.Tap("btn_Play");
+        Session.Seconds(1);
         Session.Tap("btn_Start");
         Session.Seconds(seconds);
     }
@@ -106,6 +111,13 @@ static class Play
             else Session.Touch(new Vector2(dx > 0 ? 900 : 180, 500), new Vector2(dx > 0 ? 900 : 180, 500), 2);
         }
         Assert.False(item && item.GetComponent<Collider2D>().enabled, "the ship did not catch " + item.name);
+    }
+
+    /// <summary>A big asteroid onto the ship: ship 1 dies of it.</summary>
+    public static void Crash()
+    {
+        DropOnShip(AsteroidSpawner.instance.obstacles[2]);
+        Session.Seconds(1);
     }
 
     public static bool Shows(string text) => Session.Screen().Contains(text);
