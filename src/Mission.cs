@@ -38,9 +38,8 @@ public abstract class Mission : MonoBehaviour
         }
         set
         {
-            // The assigned value is added to the stored progress only for this check; below 100
-            // the value itself is stored, not the sum. Subclasses assign an absolute percentage.
-            if (LoadProgress() + value >= 100)
+            // Subclasses assign an absolute percentage; 100 or more completes the mission.
+            if (value >= 100)
             {
                 SaveProgress(100);
                 if (!isCompleted)

@@ -222,7 +222,6 @@ public class MissionController : MonoBehaviour {
         if (RewardWindowDisplayedTimes() == 0)
         {
             MissionRewardWindowPrefab.Spawn(true);
-            Time.timeScale = 0;
             // The window's own controller also gives the reward in its Start, so coins are granted
             // from both places.
             StoreAsset.COINS_CURRENCY.Give(ActiveMission.Reward);

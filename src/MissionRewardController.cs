@@ -45,10 +45,13 @@ public class MissionRewardController : MonoBehaviour
 
     void OnDestroy()
     {
-        // Asteroid spawning is re-enabled only if both singletons exist and the game is not over.
+        // Asteroid spawning is re-enabled only if both singletons exist and the game is not over;
+        // there the pause menu behind this window gives the time back. Elsewhere time runs again now.
         if (AsteroidSpawner.instance && GameMechanics.instance && GameMechanics.instance.game_isGameover == 0)
         {
             AsteroidSpawner.instance.enabled = true;
         }
+        else
+            Time.timeScale = 1;
     }
 }

@@ -120,5 +120,26 @@ static class Play
         Session.Seconds(1);
     }
 
+    /// <summary>The menu on a launch where this daily mission was saved today with this count.</summary>
+    public static void Mission(string id, int count = 0, int progress = 0)
+    {
+        Launch();
+        PlayerPrefs.SetString("ActiveMission", id);
+        PlayerPrefs.SetString("ActiveMissionTimer", DateTime.Now.ToBinary().ToString());
+        PlayerPrefs.SetInt("MissionDataInt", count);
+        PlayerPrefs.SetInt("MissionProgress", progress);
+        Launch(keepPrefs: true);
+    }
+
+    /// <summary>From the menu, the garage's start: a run without asteroids.</summary>
+    public static void StartRun()
+    {
+        Session.Tap("btn_Play");
+        Session.Seconds(1);
+        Session.Tap("btn_Start");
+        Session.Seconds(1.5f);
+        AsteroidSpawner.instance.enabled = false;
+    }
+
     public static bool Shows(string text) => Session.Screen().Contains(text);
 }
