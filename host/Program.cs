@@ -39,6 +39,7 @@ static class Program
         {
             if (args[i] == "--prefs" && i + 1 < args.Length) prefs = args[++i];
             else if (args[i] == "--log") Engine.echoLog = true;
+            else if (args[i] == "--decline") Engine.declineNextSignIn = true;
         }
         PlayerPrefs.Load(prefs);
         Session.Start();

@@ -32,7 +32,8 @@ static partial class Scenes
         Picture(Obj("bg1", null), "bg1", 1080, 1920);
         Extensions();
         var fbConnect = FacebookConnectWindow();
-        Add<FBHolder>("FBHolder", null).LoginWindowPrefab = fbConnect;
+        var facebook = Add<FBHolder>("FBHolder", null);
+        facebook.LoginWindowPrefab = fbConnect;
 
         var camera = MainCamera(typeof(GameStartManager));
         Audio(camera, Sound("menu_music", 120f), loop: true);
@@ -43,7 +44,7 @@ static partial class Scenes
         manager.windowFBConnectPrefab = fbConnect;
         manager.IntroStoryPrefab = IntroStory();
         manager.arrayOfSputniks = Satellites();
-        manager.mainMenu = MenuPrefab(OptionsWindow(), ExitWindow(manager));
+        manager.mainMenu = MenuPrefab(OptionsWindow(), ExitWindow(manager), facebook);
         UnityEngine.Object.Instantiate(manager.mainMenu);
 
         Missions();
@@ -85,7 +86,7 @@ static partial class Scenes
 
     // ------------------------------------------------------------ main menu
 
-    static GameObject MenuPrefab(GameObject options, GameObject exitWindow)
+    static GameObject MenuPrefab(GameObject options, GameObject exitWindow, FBHolder facebook)
     {
         var root = UI("main_menu", null, typeof(MainMenu), typeof(mainMenuButtons));
         Audio(root, Sound("facebook_connected", 1f));
@@ -111,6 +112,8 @@ static partial class Scenes
         menu.button_GPG = Place(Button(root.transform, "socialButtonGP", "Google Play", menu, "ToggleGooglePlay"), -300, -700, 200, 120);
         Place(Button(root.transform, "socialButton", "Facebook", menu, "ToggleFacebook"), 0, -700, 200, 120);
         Place(Button(root.transform, "btn_Facebook", "Connect", menu, "FacebookButton"), 300, -700, 200, 120);
+        Place(Button(root.transform, "btn_Share", "Share", facebook, "ShareWithFriends"), -300, -550, 200, 100);
+        Place(Button(root.transform, "btn_Invite", "Invite", facebook, "InviteFriends"), 300, -550, 200, 100);
         Place(Button(root.transform, "btn_Ads", "ADS", buttons, "ShowAds"), -300, -850, 200, 100);
 
         var rate = UI("rate_dialog", root.transform, typeof(Image), typeof(PopupWindow), typeof(UIRateDialog));

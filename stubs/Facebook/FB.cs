@@ -2,6 +2,7 @@
 // namespace, Facebook.HttpMethod): a sign-in stand-in with a small in-memory Graph. POST /me/scores
 // stores the user's score, GET /{AppId}/scores returns the stored scores with the users it knows,
 // other paths answer an error. The invite dialog answers with the friends the host's user picked.
+// Answers come back in the next frame, as over the network.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -59,11 +60,11 @@ public static class FB
         if (Engine.declineNextSignIn)
         {
             Engine.declineNextSignIn = false;
-            callback?.Invoke(new FBResult("{\"cancelled\":true}", "Login cancelled"));
+            Answer(callback, new FBResult("{\"cancelled\":true}", "Login cancelled"));
             return;
         }
         userId = LocalUserId;
-        callback?.Invoke(new FBResult("{\"user_id\":\"" + userId + "\"}"));
+        Answer(callback, new FBResult("{\"user_id\":\"" + userId + "\"}"));
     }
 
     public static void Logout() => userId = null;
@@ -83,7 +84,7 @@ public static class FB
             result = new FBResult("{\"data\":[" + string.Join(",", data) + "]}");
         }
         else result = new FBResult("{}", "Unsupported request: " + method + " " + query);
-        callback?.Invoke(result);
+        Answer(callback, result);
     }
 
     public static void AppRequest(string message, OGActionType? actionType, string objectId, string[] to, string data = "", string title = "", FacebookDelegate callback = null)
@@ -92,7 +93,7 @@ public static class FB
         pickedFriends = null;
         string text = picked == null || picked.Length == 0 ? "{\"cancelled\":true}"
             : "{\"request\":\"" + (posts.Count + 1) + "\",\"to\":[" + string.Join(",", picked.Select(f => "\"" + f + "\"")) + "]}";
-        callback?.Invoke(new FBResult(text));
+        Answer(callback, new FBResult(text));
     }
 
     public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "", string linkDescription = "", string picture = "",
@@ -100,7 +101,12 @@ public static class FB
     {
         posts.Add(linkCaption);
         Engine.Out.WriteLine("Facebook post: " + linkName + " |" + linkCaption + " | " + link + " | " + picture);
-        callback?.Invoke(new FBResult("{\"id\":\"post" + posts.Count + "\"}"));
+        Answer(callback, new FBResult("{\"id\":\"post" + posts.Count + "\"}"));
+    }
+
+    static void Answer(FacebookDelegate callback, FBResult result)
+    {
+        if (callback != null) Engine.Later(() => callback(result));
     }
 }
 

@@ -21,7 +21,7 @@ namespace UnityEngine
         static List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
         static List<Coroutine> coroutines = new List<Coroutine>();
         static List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-        static List<Action> clicks = new List<Action>();
+        static List<Action> clicks = new List<Action>(), answers = new List<Action>();
         static Dictionary<long, KeyValuePair<Collider2D, Collider2D>> contacts = new Dictionary<long, KeyValuePair<Collider2D, Collider2D>>();
         static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
@@ -449,12 +449,20 @@ namespace UnityEngine
         /// <summary>A tap on a button or a moved slider, handled in the next frame as the event system does.</summary>
         internal static void Click(Action action) => clicks.Add(action);
 
+        /// <summary>An answer from a service that comes back in the next frame, as over a network.</summary>
+        internal static void Later(Action answer) => answers.Add(answer);
+
         // ---------------------------------------------------------------- the frame
 
         internal static void Step()
         {
             if (quit) return;
             Time.BeginFrame();
+            foreach (var answer in answers.ToList())
+            {
+                answers.Remove(answer);
+                try { answer(); } catch (Exception e) { LogException(e); }
+            }
             RunStarts();
             RunFixed();
             foreach (var click in clicks.ToList())
