@@ -11,7 +11,7 @@ public delegate void FacebookDelegate(FBResult result);
 public delegate void InitDelegate();
 public delegate void HideUnityDelegate(bool isUnityShown);
 
-public enum OGActionType { Send, AskFor, Turn }
+public enum OGActionType { }
 
 public class FBResult
 {
@@ -112,5 +112,5 @@ public static class FB
 
 namespace Facebook
 {
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET, POST }
 }

@@ -178,13 +178,13 @@ namespace Soomla.Store
 
     public class MarketItem
     {
-        public MarketItem(string productId, double price)
+        internal MarketItem(string productId, double price)
         {
             ProductId = productId;
             Price = price;
         }
 
-        public string ProductId { get; }
+        internal string ProductId { get; }
         public double Price { get; }
     }
 

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float orthographicSize { get; set; } = 5f;
+        public float orthographicSize { get; internal set; } = 5f;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 
         public float aspect => Screen.width * rect.width / (Screen.height * rect.height);
@@ -279,7 +279,8 @@ namespace UnityEngine
 
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
-            velocity = velocity + (mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime);
+            var dv = mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
+            velocity = new Vector2(velocity.x + dv.x, velocity.y + dv.y);
         }
     }
 

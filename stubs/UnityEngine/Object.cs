@@ -114,10 +114,6 @@ namespace UnityEngine
         [NonSerialized] internal int layerValue;
         [NonSerialized] internal string tagValue = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name) : this(name, new Type[0]) { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -280,8 +276,8 @@ namespace UnityEngine
             set
             {
                 var d = value - anchoredPosition;
-                offMin = offMin + d;
-                offMax = offMax + d;
+                offMin = new Vector2(offMin.x + d.x, offMin.y + d.y);
+                offMax = new Vector2(offMax.x + d.x, offMax.y + d.y);
             }
         }
 
