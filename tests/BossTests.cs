@@ -73,13 +73,7 @@ public class BossTests
     [Fact]
     public void AnOwnedMonkeyFliesToTheFirstBossAndBlowsUpNinetyPercentOfItsHp()
     {
-        Play.Launch();
-        Play.Launch(keepPrefs: true);
-        GameExtensions.AddBonusItem(StoreAsset.MONKEY_GOOD.ItemId);
-        Session.Tap("btn_Play");
-        Session.Seconds(1);
-        Session.Tap("btn_Start");
-        Session.Seconds(1.5f);
+        Play.Run(arrange: () => GameExtensions.AddBonusItem(StoreAsset.MONKEY_GOOD.ItemId));
         AsteroidSpawner.instance.enabled = false;
         var boss = Arrive();
         Session.Seconds(6);

@@ -75,11 +75,12 @@ static class Play
     }
 
     /// <summary>The garage's start: a run with the ship in use, started some seconds ago.</summary>
-    public static void Run(float seconds = 1.5f, int coins = 0, bool declineSignIn = false)
+    public static void Run(float seconds = 1.5f, int coins = 0, bool declineSignIn = false, Action arrange = null)
     {
         Launch();
         Launch(keepPrefs: true, declineSignIn: declineSignIn);
         StoreAsset.COINS_CURRENCY.Give(coins);
+        arrange?.Invoke();
         Session.Tap("btn_Play");
         Session.Seconds(1);
         Session.Tap("btn_Start");

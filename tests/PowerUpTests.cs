@@ -138,13 +138,7 @@ public class PowerUpTests
     [Fact]
     public void ARandomBonusIsOneOfTheOwnedPowerUps()
     {
-        Play.Launch();
-        Play.Launch(keepPrefs: true);
-        GameExtensions.AddBonusItem(StoreAsset.BONUS_TIMESLOWER_GOOD.ItemId);
-        Session.Tap("btn_Play");
-        Session.Seconds(1);
-        Session.Tap("btn_Start");
-        Session.Seconds(1.5f);
+        Play.Run(arrange: () => GameExtensions.AddBonusItem(StoreAsset.BONUS_TIMESLOWER_GOOD.ItemId));
         AsteroidSpawner.instance.enabled = false;
         Catch(Type.randomBonus);
         Session.Seconds(1);

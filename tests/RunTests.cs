@@ -29,14 +29,11 @@ public class RunTests
     [Fact]
     public void AnAsteroidTakesHpBySizeAndTenScore()
     {
-        Play.Launch();
-        Play.Launch(keepPrefs: true);
-        StoreAsset.SHIP2_GOOD.Give(1);
-        PlayerPrefs.SetInt("shipType", 2);
-        Session.Tap("btn_Play");
-        Session.Seconds(1);
-        Session.Tap("btn_Start");
-        Session.Seconds(1.5f);
+        Play.Run(arrange: () =>
+        {
+            StoreAsset.SHIP2_GOOD.Give(1);
+            PlayerPrefs.SetInt("shipType", 2);
+        });
         AsteroidSpawner.instance.enabled = false;
         var ship = PlayerController.instance;
         Assert.Equal(2, ship.ShipType);
@@ -97,5 +94,18 @@ public class RunTests
         Assert.NotNull(GameObject.Find("theme_dwarf_planet_planet(Clone)"));
         Session.Seconds(4);
         Assert.All(AsteroidSpawner.instance.obstacles, o => Assert.Equal(9, o.layer));
+    }
+}
+
+public class EasyStartTests
+{
+    [Fact]
+    public void ExtraFuelStartsTheRunAtDoubleSpeedUnderTheShieldAndUsesOneBarrel()
+    {
+        Play.Run(seconds: 0.5f, arrange: () => PlayerPrefs.SetInt("extraFuel_val", 3));
+        Assert.Equal(2, PlayerPrefs.GetInt("extraFuel_val"));
+        Assert.Equal(2f, Time.timeScale);
+        Assert.True(Shield.instance.isActive);
+        Assert.True(PlayerController.instance.isInvlunerable);
     }
 }
