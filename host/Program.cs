@@ -17,7 +17,7 @@ static class Program
   slide NAME VALUE       move a slider
   back                   press Escape (the phone's back button)
   touch X Y [S]          touch the screen at X,Y for S seconds (default 0.5)
-  drag X1 Y1 X2 Y2 [S]   drag a finger from X1,Y1 to X2,Y2
+  drag X1 Y1 X2 Y2 [S]   drag a finger from X1,Y1 to X2,Y2 (on a desktop: the mouse)
   tilt X S               tilt the phone sideways (-1 to 1) for S seconds
   keys left|right S      hold an arrow key for S seconds (the game steers with them on a desktop)
   state                  print the run's and the player's numbers

@@ -52,7 +52,7 @@ static partial class Scenes
         fps.GetComponent<HUDFPS>().guiFPS = fps.GetComponent<Text>();
         var music = Add<MusicController>("Music", null);
         music.gameoverMusic = Sound("gameover_music", 30f);
-        Audio(music.gameObject, Sound("run_music", 90f), loop: true);
+        Audio(music.gameObject, null, loop: true);
         var scrap = Pickup<ScrapMetal>("scrap_metal", 40);
         scrap.GetComponent<ScrapMetal>().acquireSound = Sound("scrap", 0.5f);
         Add<ScrapMetalSpawner>("ScrapMetalSpawner", null).scrapMetal = new[] { scrap };

@@ -60,7 +60,10 @@ public static class Session
         Frames(1);
     }
 
-    /// <summary>A finger from one screen point to another (the same point for a plain touch).</summary>
+    /// <summary>
+    /// A finger from one screen point to another (the same point for a plain touch); on a desktop,
+    /// the left mouse button pressed, moved and released there.
+    /// </summary>
     public static void Touch(Vector2 from, Vector2 to, int frames)
     {
         frames = Math.Max(frames, 2);
@@ -69,7 +72,15 @@ public static class Session
         {
             var p = Vector2.Lerp(from, to, i / (float)(frames - 1));
             var phase = i == 0 ? TouchPhase.Began : i == frames - 1 ? TouchPhase.Ended : p.x == last.x && p.y == last.y ? TouchPhase.Stationary : TouchPhase.Moved;
-            Input.touchList.Add(new UnityEngine.Touch { phase = phase, position = p, deltaPosition = p - last, fingerId = 0 });
+            if (SystemInfo.deviceType == DeviceType.Desktop)
+            {
+                Input.mousePos = p;
+                Input.mouseDown = i == 0;
+                Input.mouseUp = i == frames - 1;
+                Input.mouseHeld = !Input.mouseUp;
+            }
+            else
+                Input.touchList.Add(new UnityEngine.Touch { phase = phase, position = p, deltaPosition = p - last, fingerId = 0 });
             last = p;
             Engine.Step();
         }

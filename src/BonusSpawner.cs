@@ -109,12 +109,15 @@ public class BonusSpawner : MonoBehaviour
 				transform.position.y
 			);
 
-			// An empty activeBonusItems makes this index throw. The item is picked even in boss
+			// No item is picked when no power-up is owned. The item is picked even in boss
 			// fights for the repair check below.
-			GameObject itemToSpawn = activeBonusItems[UnityEngine.Random.Range(0, activeBonusItems.Count)];
+			GameObject itemToSpawn = activeBonusItems.Count > 0 ? activeBonusItems[UnityEngine.Random.Range(0, activeBonusItems.Count)] : null;
 
 			if (!GameMechanics.isBossFight)
-				GameStaticExtensions.Spawn(itemToSpawn, trans.position, Quaternion.identity, false);
+			{
+				if (itemToSpawn != null)
+					GameStaticExtensions.Spawn(itemToSpawn, trans.position, Quaternion.identity, false);
+			}
 			else
 			{
 				// 1% chance of a nuclear item during a boss fight; otherwise a missile.
@@ -129,7 +132,7 @@ public class BonusSpawner : MonoBehaviour
 				
 			// Spawning extra repair kit
 			if (PlayerController.instance.HP <= PlayerController.instance.BaseHP - (PlayerController.instance.BaseHP / 3)
-				&& itemToSpawn.GetComponent<BonusItem>().bonusType != BonusItem.bonusItemType.repair)
+				&& (itemToSpawn == null || itemToSpawn.GetComponent<BonusItem>().bonusType != BonusItem.bonusItemType.repair))
 				GameStaticExtensions.Spawn(repairBonusItem,
 				                           new Vector3(trans.position.x, trans.position.y + 1, trans.position.z),
 				                           Quaternion.identity, false);

@@ -93,6 +93,7 @@ public class UIPause : MonoBehaviour
     {
         // Reverses the pause in Start: any engine audio that is not playing gets unpaused when the
         // overlay goes away.
+        GameMechanics.instance.paused = false;
         if (PlayerController.instance) //starts a player's engine sounds
         {
             if (PlayerController.instance.audioStartEngine && !PlayerController.instance.audioStartEngine.isPlaying)

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class BossTests
+public class BossTests : GameTests
 {
     static int bossDeaths;
     static void CountDeath() => bossDeaths++;
@@ -57,10 +57,27 @@ public class BossTests
     }
 
     [Fact]
+    public void WithNoPowerUpOwnedTheFightDropsRocketsThatHurtTheBoss_AndADamagedShipARepairKit()
+    {
+        Play.Run();
+        AsteroidSpawner.instance.enabled = false;
+        var boss = Arrive();
+        PlayerController.instance.HP = 0.6f;
+        Session.Seconds(6);
+        var drops = Object.FindObjectsOfType<BonusItem>();
+        Assert.Contains(drops, b => b.bonusType == BonusItem.bonusItemType.repair);
+        float hp = boss.GetHP();
+        Play.Catch(drops.First(b => b.bonusType == BonusItem.bonusItemType.bonusRockets).gameObject);
+        Session.Seconds(3);
+        Assert.True(boss.GetHP() < hp);
+    }
+
+    [Fact]
     public void AfterItsTimeTheBossRetreats()
     {
         Play.Run();
         AsteroidSpawner.instance.enabled = false;
+        BonusSpawner.instance.holdBonusSpawn = true;
         var boss = Arrive();
         Session.Seconds(108);
         Assert.True(boss);
@@ -75,6 +92,7 @@ public class BossTests
     {
         Play.Run(arrange: () => GameExtensions.AddBonusItem(StoreAsset.MONKEY_GOOD.ItemId));
         AsteroidSpawner.instance.enabled = false;
+        BonusSpawner.instance.holdBonusSpawn = true;
         var boss = Arrive();
         Session.Seconds(6);
         Assert.NotNull(Object.FindObjectOfType<Monkey>());

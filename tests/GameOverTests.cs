@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-public class GameOverTests
+public class GameOverTests : GameTests
 {
     static void CatchACoin()
     {
@@ -45,7 +45,7 @@ public class GameOverTests
         Play.DropOnShip(Play.Bonus(BonusItem.bonusItemType.speedBoost));
         Session.Seconds(1.6f);
         Assert.Equal(2f, Time.timeScale);
-        Session.Escape();
+        Session.Tap("btn_pause");
         Session.Seconds(0.5f);
         Assert.Equal(0f, Time.timeScale);
         Assert.False(Play.Shows("[btn_pause]"));
@@ -55,7 +55,7 @@ public class GameOverTests
         Assert.Equal(2f, Time.timeScale);
         Assert.True(Play.Shows("[btn_pause]"));
 
-        Session.Tap("btn_pause");
+        Session.Escape();
         Session.Seconds(0.5f);
         Assert.Equal(0f, Time.timeScale);
         Session.Escape();

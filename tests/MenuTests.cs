@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class MenuTests
+public class MenuTests : GameTests
 {
     [Fact]
     public void PlayFadesTheMenuOutAndOpensTheGarage()

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Type = BonusItem.bonusItemType;
 
-public class MissionTests
+public class MissionTests : GameTests
 {
     static Mission Active => MissionController.Instance.ActiveMission;
     static string ActiveId => Active.GetFieldData(Mission.MissionDataFields.id).ToString();

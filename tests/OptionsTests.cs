@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class OptionsTests
+public class OptionsTests : GameTests
 {
     static void OpenOptions()
     {

@@ -17,6 +17,9 @@ static class Play
 {
     public static void Launch(bool keepPrefs = false, bool declineSignIn = false)
     {
+        // A relaunch in the same test: the launch before must not have thrown. The reset below
+        // clears the engine's list of exceptions.
+        if (keepPrefs) NothingThrew();
         System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         string saved = Path.GetTempFileName();
         if (keepPrefs) PlayerPrefs.Save(saved);
@@ -143,4 +146,13 @@ static class Play
     }
 
     public static bool Shows(string text) => Session.Screen().Contains(text);
+
+    public static void NothingThrew() =>
+        Assert.True(Engine.exceptions.Count == 0, "the game threw: " + Engine.exceptions.FirstOrDefault());
+}
+
+/// <summary>Tests of the game: a test whose game code threw fails.</summary>
+public abstract class GameTests : IDisposable
+{
+    public void Dispose() => Play.NothingThrew();
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Type = BonusItem.bonusItemType;
 
-public class PowerUpTests
+public class PowerUpTests : GameTests
 {
     static GameObject Asteroid(int size) => AsteroidSpawner.instance.obstacles[size];
 
@@ -146,7 +146,7 @@ public class PowerUpTests
     }
 }
 
-public class BlackHoleTests
+public class BlackHoleTests : GameTests
 {
     static Blackhole Hole(float dx, float dy)
     {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class RunTests
+public class RunTests : GameTests
 {
     [Fact]
     public void TheScoreRisesAboutTenASecondWhileTheShipFlies()
@@ -24,6 +24,20 @@ public class RunTests
         Assert.True(right <= PlayerController.instance.playerBorders.y);
         Session.Touch(new Vector2(100, 500), new Vector2(100, 500), 60);
         Assert.True(PlayerController.instance.transform.position.x < -1f);
+    }
+
+    [Fact]
+    public void OnADesktopTheMouseDragsTheShip()
+    {
+        Play.Run(arrange: () =>
+        {
+            Engine.deviceType = DeviceType.Desktop;
+            PlayerPrefs.SetString("controlType", "drag");
+        });
+        AsteroidSpawner.instance.enabled = false;
+        Vector2 ship = Camera.main.WorldToScreenPoint(PlayerController.instance.transform.position);
+        Session.Touch(ship, new Vector2(ship.x + 400, ship.y), 30);
+        Assert.True(PlayerController.instance.transform.position.x > 1f);
     }
 
     [Fact]
@@ -97,7 +111,7 @@ public class RunTests
     }
 }
 
-public class EasyStartTests
+public class EasyStartTests : GameTests
 {
     [Fact]
     public void ExtraFuelStartsTheRunAtDoubleSpeedUnderTheShieldAndUsesOneBarrel()

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class SocialTests
+public class SocialTests : GameTests
 {
     static int Coins => StoreAsset.COINS_CURRENCY.GetBalance();
 

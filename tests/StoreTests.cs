@@ -2,7 +2,7 @@ using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
-public class StoreTests
+public class StoreTests : GameTests
 {
     [Fact]
     public void AShipBoughtWithCoinsBecomesTheShipInUse()
