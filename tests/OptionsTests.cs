@@ -13,21 +13,7 @@ public class OptionsTests : GameTests
     static ToggleButton Toggle(string name) => Session.Find<ToggleButton>(name);
 
     [Fact]
-    public void ASoundSwitchedOffStaysOffWhenTheOptionsOpenAgain()
-    {
-        Play.Menu();
-        OpenOptions();
-        Session.Tap("toggle_sound");
-        Session.Tap("btn_Back");
-        Session.Seconds(1);
-        OpenOptions();
-        Assert.Equal(0, PlayerPrefs.GetInt("soundActive"));
-        Assert.False(Toggle("toggle_sound").isOn);
-        Assert.True(Play.Shows("[toggle_sound] (off)"));
-    }
-
-    [Fact]
-    public void EachToggleStoresItsSettingAndTakesEffect()
+    public void EachToggleStoresItsSettingAndTakesEffect_TheSoundStaysOffWhenTheOptionsOpenAgain()
     {
         Play.Menu();
         OpenOptions();
@@ -36,6 +22,10 @@ public class OptionsTests : GameTests
         Session.Tap("toggle_sound");
         Assert.Equal(0, PlayerPrefs.GetInt("soundActive"));
         Assert.Equal(0f, AudioListener.volume);
+        Session.Tap("btn_Back");
+        Session.Seconds(1);
+        OpenOptions();
+        Assert.True(Play.Shows("[toggle_sound] (off)"));
         Session.Tap("toggle_sound");
         Assert.Equal(1f, AudioListener.volume);
 

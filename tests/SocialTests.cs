@@ -40,22 +40,6 @@ public class SocialTests : GameTests
     }
 
     [Fact]
-    public void ConnectingFacebookPaysFifty_InvitingTwoFriendsFiftyMore()
-    {
-        Play.Menu();
-        ConnectFacebook();
-        Assert.True(FB.IsLoggedIn);
-        Assert.Equal(50, Coins);
-        Assert.Equal(Vector2.zero, (Vector2)((RectTransform)MainMenu.instance.transform).anchoredPosition);
-        Session.Tap("btn_Close");
-        Session.Seconds(1);
-        Session.Tap("btn_Play");
-        Session.Seconds(1);
-        FreeCoins("201", "202");
-        Assert.Equal(100, Coins);
-    }
-
-    [Fact]
     public void TheFacebookRewardAndTheGooglePlayRewardShareOneKey()
     {
         Play.Launch();
@@ -70,10 +54,13 @@ public class SocialTests : GameTests
     }
 
     [Fact]
-    public void OnlyFriendsInvitedForTheFirstTimePay_ACancelledInviteNothing_OfflineTheFreeCoinsDoNothing()
+    public void ConnectingFacebookPaysFifty_OnlyFriendsInvitedForTheFirstTimePay_ACancelledInviteNothing_OfflineTheFreeCoinsDoNothing()
     {
         Play.Menu();
         ConnectFacebook();
+        Assert.True(FB.IsLoggedIn);
+        Assert.Equal(50, Coins);
+        Assert.Equal(Vector2.zero, (Vector2)((RectTransform)MainMenu.instance.transform).anchoredPosition);
         Session.Tap("btn_Close");
         Session.Seconds(1);
         Session.Tap("btn_Invite");
