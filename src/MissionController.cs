@@ -66,9 +66,6 @@ public class MissionController : MonoBehaviour {
         if (!hasActiveMission())
         {
             CreateNewMission();
-            // This early return skips starting SlowUpdate and subscribing to OnMissionComplete, so
-            // both happen only when a saved mission existed.
-            return;
         }
         else
         {

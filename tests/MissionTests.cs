@@ -32,6 +32,25 @@ public class MissionTests : GameTests
     }
 
     [Fact]
+    public void AMissionNewAtTheFirstLaunchPaysItsRewardOnceInThatSession()
+    {
+        Play.Launch();
+        PlayerPrefs.SetInt("MissionDataInt", 199);
+        Session.Tap("btn_Start");
+        Session.Seconds(1.5f);
+        AsteroidSpawner.instance.enabled = false;
+        int coins = StoreAsset.COINS_CURRENCY.GetBalance();
+        Play.DropOnShip(CoinSpawner.Instance.coinPrefab, 2f);
+        Session.Seconds(1);
+        Assert.Equal("6", ActiveId);
+        int reward = Active.Reward;
+        Assert.True(Play.Shows("Reward: " + reward));
+        Assert.Equal(coins + reward, StoreAsset.COINS_CURRENCY.GetBalance());
+        Play.Launch(keepPrefs: true);
+        Assert.Equal(coins + reward, StoreAsset.COINS_CURRENCY.GetBalance());
+    }
+
+    [Fact]
     public void ANewMissionStartsWhenNoneIsSaved_ItComesBackOnTheNextLaunch_ItsWindowOpensAfterTwoLaunches()
     {
         Play.Launch();
