@@ -84,7 +84,7 @@ static partial class Scenes
         coins.transform.position = new Vector3(0, 6, 0);
         coins.coinPrefab = Coin("coin");
         coins.steampunkCoinPrefab = Coin("steampunk_coin");
-        coins.pointsRewardPrefab = Bonus("bonus_coins", BonusItem.bonusItemType.coin, "");
+        coins.pointsRewardPrefab = PointsReward();
 
         var bonuses = Add<BonusSpawner>("BonusSpawner", null);
         bonuses.activeBonusItems = new List<GameObject>();
@@ -306,6 +306,20 @@ static partial class Scenes
         coin.tag = "point";
         coin.GetComponent<Coin>().pickupSounds = new[] { Sound("coin1", 0.3f), Sound("coin2", 0.3f) };
         return coin;
+    }
+
+    /// <summary>The boss's reward: the coin bonus in a ring of coins.</summary>
+    static GameObject PointsReward()
+    {
+        var reward = Obj("points_reward", null);
+        Bonus("bonus_coins", BonusItem.bonusItemType.coin, "").transform.SetParent(reward.transform, false);
+        foreach (var offset in new[] { new Vector3(-0.8f, 0, 0), new Vector3(0.8f, 0, 0), new Vector3(0, 0.8f, 0), new Vector3(0, -0.8f, 0) })
+        {
+            var coin = Coin("coin");
+            coin.transform.SetParent(reward.transform, false);
+            coin.transform.localPosition = offset;
+        }
+        return Prefab(reward);
     }
 
     static GameObject Bonus(string name, BonusItem.bonusItemType type, string itemId)

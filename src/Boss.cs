@@ -249,6 +249,7 @@ public abstract class Boss : MonoBehaviour
     {
         isRetreating = true;
         canAct = false;
+        AsteroidSpawner.instance.EnableDelayed(3);
 
         // Destruction is delayed so a subclass can play its exit movement first.
         Destroy(gameObject, destroyTime);

@@ -87,7 +87,7 @@ public class Evildrone : Boss
         Boss.OnBossReady += Evildrone_OnBossReady;
         PlayerController.OnPlayerHooked += onPlayerHooked;
 
-        // Asteroids are paused for the fight and re-enabled after death.
+        // Asteroids are paused for the fight and re-enabled after death or retreat.
         AsteroidSpawner.instance.enabled = false;
 
         // Move the boss down to the begining position

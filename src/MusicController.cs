@@ -57,7 +57,7 @@ public class MusicController: MonoBehaviour {
 
     private IEnumerator CR_Play(AudioClip clip, float fadeInDuration = 0.25f, float fadeOutDuration= 1, float delay = 0)
     {
-        yield return new WaitForSeconds(delay);
+        yield return GeekyExtensions.WaitForUnscaledSeconds(delay);
         if (audio.isPlaying)
         {
             float t = 0;
@@ -66,7 +66,7 @@ public class MusicController: MonoBehaviour {
             {
                 // The lerp parameter is elapsed seconds, so the volume reaches zero about one
                 // second after the fade starts.
-                audio.volume = Mathf.Lerp(v, 0, t += Time.deltaTime );
+                audio.volume = Mathf.Lerp(v, 0, t += Time.unscaledDeltaTime );
                 if (audio.volume == 0)
                     audio.Stop();
                 yield return null;
@@ -83,7 +83,7 @@ public class MusicController: MonoBehaviour {
             {
                 // The volume reaches maxAudioVolume after about one second whatever fadeInDuration
                 // is. The loop still runs for the full duration.
-                audio.volume = Mathf.Lerp(v, maxAudioVolume, t += Time.deltaTime );
+                audio.volume = Mathf.Lerp(v, maxAudioVolume, t += Time.unscaledDeltaTime );
                 yield return null;
             }
         }
@@ -97,7 +97,7 @@ public class MusicController: MonoBehaviour {
             float v = audio.volume;
             while (audio.isPlaying)
             {
-                audio.volume = Mathf.Lerp(v, 0, t += Time.deltaTime );
+                audio.volume = Mathf.Lerp(v, 0, t += Time.unscaledDeltaTime );
                 yield return null;
             }
         }

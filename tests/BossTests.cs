@@ -25,7 +25,7 @@ public class BossTests : GameTests
     }
 
     [Fact]
-    public void AtTheThresholdTheBossArrives_RocketsBringItDown_AndItLeavesACoinBonus()
+    public void AtTheThresholdTheBossArrives_RocketsBringItDown_AndItsCoinRewardPays()
     {
         Play.Run();
         AsteroidSpawner.instance.enabled = false;
@@ -45,6 +45,7 @@ public class BossTests : GameTests
         Assert.Equal(score, GameMechanics.instance.game_PlayerScore);
 
         bossDeaths = 0;
+        int points = GameMechanics.instance.game_PlayerPoints;
         Boss.OnBossDie += CountDeath;
         FireRocketsAt(boss);
         Boss.OnBossDie -= CountDeath;
@@ -54,6 +55,7 @@ public class BossTests : GameTests
         Assert.Contains(Object.FindObjectsOfType<BonusItem>(), b => b.bonusType == BonusItem.bonusItemType.coin);
         Session.Seconds(3);
         Assert.True(AsteroidSpawner.instance.enabled);
+        Assert.True(GameMechanics.instance.game_PlayerPoints >= points + 2);
     }
 
     [Fact]
@@ -73,7 +75,7 @@ public class BossTests : GameTests
     }
 
     [Fact]
-    public void AfterItsTimeTheBossRetreats()
+    public void AfterItsTimeTheBossRetreats_AndTheAsteroidsComeBack()
     {
         Play.Run();
         AsteroidSpawner.instance.enabled = false;
@@ -85,6 +87,7 @@ public class BossTests : GameTests
         Assert.False(boss);
         Assert.False(GameMechanics.isBossFight);
         Assert.DoesNotContain(Object.FindObjectsOfType<BonusItem>(), b => b.bonusType == BonusItem.bonusItemType.coin);
+        Assert.True(AsteroidSpawner.instance.enabled);
     }
 
     [Fact]

@@ -114,7 +114,7 @@ public class GameOverTests : GameTests
     }
 
     [Fact]
-    public void TheAchievementForTheScoreBandPaysItsCoinsOnce()
+    public void NoThanksEndsTheRunWithTheGameOverMusic_TheScoreBandsAchievementPaysItsCoinsOnce()
     {
         Play.Run();
         AsteroidSpawner.instance.enabled = false;
@@ -125,6 +125,8 @@ public class GameOverTests : GameTests
             Die();
             Session.Tap("btn_Close");
             Session.Seconds(4);
+            var music = MusicController.instance.GetComponent<AudioSource>();
+            Assert.True(music.isPlaying && music.clip.name == "gameover_music");
             Assert.Equal(100.0, Social.achievements["YOUR_ACHIEVEMENT_ID_1"]);
             int firstDeath = run == 1 ? 5 : 0;
             Assert.Equal(run == 1 ? 15 : 0, StoreAsset.COINS_CURRENCY.GetBalance() - coins - firstDeath);
