@@ -116,15 +116,17 @@ static partial class Scenes
         Place(Button(root.transform, "btn_Invite", "Invite", facebook, "InviteFriends"), 300, -550, 200, 100);
         Place(Button(root.transform, "btn_Ads", "ADS", buttons, "ShowAds"), -300, -850, 200, 100);
 
-        var rate = UI("rate_dialog", root.transform, typeof(Image), typeof(PopupWindow), typeof(UIRateDialog));
-        Set(rate.GetComponent<PopupWindow>(), "FadeInSound", Sound("popup_in", 0.3f));
-        Set(rate.GetComponent<PopupWindow>(), "FadeOutSound", Sound("popup_out", 0.3f));
-        var rateWindow = UI("window", rate.transform, typeof(Image)).transform;
-        Label(rateWindow, "question", "Do you like the game? Rate it!");
-        Button(rateWindow, "btn_RateYes", "RATE", rate.GetComponent<UIRateDialog>(), "RateYes");
-        Button(rateWindow, "btn_RateNo", "NO, THANKS", rate.GetComponent<UIRateDialog>(), "RateNo");
-        rate.SetActive(false);
-        Place(Button(root.transform, "btn_Rate", "RATE US", rate, "SetActive", true), 300, -850, 200, 100);
+        Place(Button(root.transform, "btn_Rate", "RATE US", buttons, "Button_Rate", RateDialog()), 300, -850, 200, 100);
+        return Prefab(root);
+    }
+
+    static GameObject RateDialog()
+    {
+        var root = Popup("rate_dialog", out var popup, out var window);
+        var rate = popup.AddComponent<UIRateDialog>();
+        Label(window, "question", "Do you like the game? Rate it!");
+        Button(window, "btn_RateYes", "RATE", rate, "RateYes");
+        Button(window, "btn_RateNo", "NO, THANKS", rate, "RateNo");
         return Prefab(root);
     }
 
@@ -183,9 +185,18 @@ static partial class Scenes
         Set(fields, "ToggleSound", Toggle("toggle_sound", "Sound", "toggleSound"));
         Set(fields, "ToggleMusic", Toggle("toggle_music", "Music", "toggleMusic"));
         Set(fields, "ToggleVibration", Toggle("toggle_vibration", "Vibration", "toggleVibration"));
-        Set(fields, "ButtonControlTap", Button(root.transform, "btn_ControlTap", "Tap", options, "SetControlTap"));
-        Set(fields, "ButtonControlDrag", Button(root.transform, "btn_ControlDrag", "Drag", options, "SetControlDrag"));
-        Set(fields, "ButtonControlRotate", Button(root.transform, "btn_ControlRotate", "Tilt", options, "SetControlRotate"));
+        var controls = new[]
+        {
+            Button(root.transform, "btn_ControlTap", "Tap", options, "SetControlTap"),
+            Button(root.transform, "btn_ControlDrag", "Drag", options, "SetControlDrag"),
+            Button(root.transform, "btn_ControlRotate", "Tilt", options, "SetControlRotate"),
+        };
+        // Each control button's click list also leaves it not pickable and the other two pickable.
+        foreach (var button in controls)
+            foreach (var other in controls) Wire(button, other, "set_interactable", other != button);
+        Set(fields, "ButtonControlTap", controls[0]);
+        Set(fields, "ButtonControlDrag", controls[1]);
+        Set(fields, "ButtonControlRotate", controls[2]);
         var slider = UI("slider_sensitivity", root.transform, typeof(Image), typeof(Slider)).GetComponent<Slider>();
         slider.value = 4;
         slider.onValueChanged.AddPersistentListener(options, "setSensitivity");

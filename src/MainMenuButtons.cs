@@ -111,6 +111,13 @@ public class mainMenuButtons : MonoBehaviour
         MissionController.Instance.MissionWindowPrefab.Spawn();
     }
 
+    //RATE US BUTTON
+    public void Button_Rate(GameObject rateDialog)
+    {
+        GameExtensions.instance.ClickSound.Play();
+        rateDialog.Spawn();
+    }
+
     //ADS BUTTON
     public void ShowAds()
     {

@@ -100,6 +100,8 @@ public class OptionsController : MonoBehaviour
         else if (GameExtensions.instance.controlType == GameExtensions.ControlTypes.rotate)
             _UIFields.ButtonControlRotate.interactable = false;
         // ------------------------------------------
+
+        if (PlayerPrefs.HasKey("sensValue")) _UIFields.SliderSensitivity.value = PlayerPrefs.GetFloat("sensValue");
     }
 
     //Turning 'SOUND' On/Off

@@ -87,7 +87,7 @@ public class MenuTests : GameTests
     }
 
     [Fact]
-    public void TheRateDialogOpensTheStorePageOnYesAndOnlyClosesOnNo()
+    public void RateUsOpensTheDialogEachTime_ItOpensTheStorePageOnYesAndOnlyClosesOnNo()
     {
         Play.Menu();
         Session.Tap("btn_Rate");
@@ -97,7 +97,6 @@ public class MenuTests : GameTests
         Assert.Null(Object.FindObjectOfType<UIRateDialog>());
         Assert.Empty(Application.openedUrls);
 
-        Play.Menu();
         Session.Tap("btn_Rate");
         Session.Seconds(1);
         Session.Tap("btn_RateYes");

@@ -13,7 +13,7 @@ public class OptionsTests : GameTests
     static ToggleButton Toggle(string name) => Session.Find<ToggleButton>(name);
 
     [Fact]
-    public void EachToggleStoresItsSettingAndTakesEffect_TheSoundStaysOffWhenTheOptionsOpenAgain()
+    public void EachToggleAndTheSensitivityStoreTheirSetting_AndShowItWhenTheOptionsOpenAgain()
     {
         Play.Menu();
         OpenOptions();
@@ -45,6 +45,9 @@ public class OptionsTests : GameTests
 
         Assert.True(Session.Slide("slider_sensitivity", 7));
         Assert.Equal(7f, PlayerPrefs.GetFloat("sensValue"));
+        Play.Launch(keepPrefs: true);
+        OpenOptions();
+        Assert.True(Play.Shows("<slider_sensitivity> 7"));
     }
 
     [Fact]
@@ -58,6 +61,9 @@ public class OptionsTests : GameTests
         Session.Tap("btn_ControlDrag");
         Assert.Equal("drag", PlayerPrefs.GetString("controlType"));
         Assert.Equal(0, PlayerPrefs.GetInt("hint_counter"));
+        Assert.False(Session.Find<Button>("btn_ControlDrag").interactable);
+        Session.Tap("btn_ControlTap");
+        Assert.Equal("tap", PlayerPrefs.GetString("controlType"));
         Session.Tap("btn_ControlRotate");
         Assert.Equal("rotate", PlayerPrefs.GetString("controlType"));
         Session.Tap("btn_Back");
