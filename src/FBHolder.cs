@@ -68,10 +68,10 @@ public class FBHolder : MonoBehaviour {
             {
                 // Facebook's stored score is replaced only when the local score is strictly
                 // higher.
-                if (fb.GetPlayerScore() < GameExtensions.GetPlayerScore())
+                if (fb.GetPlayerScore() < GameExtensions.GetPlayerScore(true))
                 {
-                    fb.SetScore(GameExtensions.GetPlayerScore());
-                    GameExtensions.SetPlayerScore(GameExtensions.GetPlayerScore());
+                    fb.SetScore(GameExtensions.GetPlayerScore(true));
+                    GameExtensions.SetPlayerScore(GameExtensions.GetPlayerScore(true));
                 }
                 if (StatsController.instance != null) { StatsController.instance.SetBestDistance(score); }    
             };

@@ -85,7 +85,7 @@ public class mainMenuButtons : MonoBehaviour
     {
         GameExtensions.instance.ClickSound.Play();
         if (Social.localUser.authenticated)
-            GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI("LEADERBOARD_ID");
+            GooglePlayGames.PlayGamesPlatform.Instance.ShowLeaderboardUI(GameExtensions.GPG_Leaderboard_ID);
     }
     //OPTIONS BUTTON
     //clicking the button calls the function(spawn)

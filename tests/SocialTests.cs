@@ -6,6 +6,15 @@ public class SocialTests : GameTests
 {
     static int Coins => StoreAsset.COINS_CURRENCY.GetBalance();
 
+    /// <summary>What the services' own views print while the user does this.</summary>
+    static string Printed(System.Action act)
+    {
+        var output = new System.IO.StringWriter();
+        Engine.Out = output;
+        act();
+        return output.ToString();
+    }
+
     static void ConnectFacebook()
     {
         Session.Tap("btn_Facebook");
@@ -40,16 +49,23 @@ public class SocialTests : GameTests
     }
 
     [Fact]
-    public void TheFacebookRewardAndTheGooglePlayRewardShareOneKey()
+    public void SignedOutOfGooglePlayFacebookPaysNothing_TheFacebookAndGooglePlayRewardsShareOneKey()
     {
         Play.Launch();
         Play.Launch(keepPrefs: true, declineSignIn: true);
         ConnectFacebook();
-        Assert.Equal(50, Coins);
+        Assert.True(FB.IsLoggedIn);
+        Assert.Equal(0, Coins);
+        Assert.Empty(Social.achievements);
         Session.Tap("btn_Close");
         Session.Seconds(1);
         Session.Tap("socialButtonGP");
-        Assert.True(Social.localUser.authenticated);
+        Assert.Equal(50, Coins);
+        ConnectFacebook();
+        Assert.False(FB.IsLoggedIn);
+        ConnectFacebook();
+        Assert.True(FB.IsLoggedIn);
+        Assert.Equal(100.0, Social.achievements["ACHIEVEMENT_ID_FACEBOOK"]);
         Assert.Equal(50, Coins);
     }
 
@@ -104,6 +120,7 @@ public class SocialTests : GameTests
     {
         Play.Garage();
         GameExtensions.SetPlayerScore(400);
+        PlayerPrefs.SetInt("score", 50);
         FB.scores["100001"] = 100;
         FreeCoins();
         Session.Tap("btn_Connect");
@@ -138,6 +155,7 @@ public class SocialTests : GameTests
         GameMechanics.instance.game_PlayerScore = 260;
         Session.Seconds(0.5f);
         Assert.True(Play.Shows("Alice | 300"));
+        Assert.NotNull(Object.FindObjectsOfType<FriendShip>().Single(f => f.Username == "Alice").Avatar);
         Assert.True(Play.Shows("High score! | 120"));
         Assert.False(Play.Shows("Bob"));
     }
@@ -147,9 +165,38 @@ public class SocialTests : GameTests
     {
         Play.Menu();
         GameExtensions.SetPlayerScore(400);
-        Session.Tap("btn_Share");
-        Session.Seconds(1);
+        string printed = Printed(() =>
+        {
+            Session.Tap("btn_Share");
+            Session.Seconds(1);
+        });
         Assert.True(FB.IsLoggedIn);
         Assert.StartsWith(" My record is 400", FB.posts.Single());
+        Assert.Contains("/" + FB.AppId + "/picture", printed);
+    }
+
+    [Fact]
+    public void TheLeaderboardsButtonShowsTheScoresPostedToTheGamesBoard()
+    {
+        Play.Menu();
+        GameExtensions.SetPlayerScore(400);
+        Social.ReportScore(900, "ANOTHER_BOARD", null);
+        Assert.Contains("best 400 of 1 scores", Printed(() => Session.Tap("btn_Leaderboards")));
+    }
+
+    [Fact]
+    public void OfflineNeitherSignInNorTheMenuInviteSucceeds()
+    {
+        Play.Launch();
+        Play.Launch(keepPrefs: true, declineSignIn: true);
+        Engine.reachability = NetworkReachability.NotReachable;
+        Session.Tap("socialButtonGP");
+        Assert.False(Social.localUser.authenticated);
+        ConnectFacebook();
+        Assert.False(FB.IsLoggedIn);
+        FB.pickedFriends = new[] { "201" };
+        Session.Tap("btn_Invite");
+        Session.Seconds(1);
+        Assert.Equal(0, Coins);
     }
 }

@@ -1,8 +1,10 @@
 // Stand-in for the old Facebook SDK for Unity (FB, FBResult and the delegates in the global
 // namespace, Facebook.HttpMethod): a sign-in stand-in with a small in-memory Graph. POST /me/scores
 // stores the user's score, GET /{AppId}/scores returns the stored scores with the users it knows,
-// other paths answer an error. The invite dialog answers with the friends the host's user picked.
-// Answers come back in the next frame, as over the network.
+// GET {id}/picture a blank placeholder picture of a user it knows or of the app (with redirect=0,
+// its data.url), other paths answer an error. The invite dialog answers with the friends the
+// host's user picked. With the phone's network off every call answers an error and a dialog closes
+// unsent. Answers come back in the next frame, as over the network.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -15,15 +17,16 @@ public enum OGActionType { }
 
 public class FBResult
 {
-    internal FBResult(string text, string error = null)
+    internal FBResult(string text, string error = null, Texture2D texture = null)
     {
         Text = text;
         Error = error;
+        Texture = texture;
     }
 
     public string Error { get; }
     public string Text { get; }
-    public Texture2D Texture => null;
+    public Texture2D Texture { get; }
 }
 
 public static class FB
@@ -57,6 +60,7 @@ public static class FB
 
     public static void Login(string scope = "", FacebookDelegate callback = null)
     {
+        if (Unreachable(callback)) return;
         if (Engine.declineNextSignIn)
         {
             Engine.declineNextSignIn = false;
@@ -71,7 +75,9 @@ public static class FB
 
     public static void API(string query, Facebook.HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
     {
+        if (Unreachable(callback)) return;
         FBResult result;
+        string[] path = query.Split('?')[0].Trim('/').Split('/');
         if (method == Facebook.HttpMethod.POST && query == "/me/scores" && IsLoggedIn && formData != null && int.TryParse(formData["score"], out int score))
         {
             scores[userId] = score;
@@ -83,12 +89,19 @@ public static class FB
                 .Select(s => "{\"user\":{\"id\":\"" + s.Key + "\",\"name\":\"" + users[s.Key] + "\"},\"score\":" + s.Value + "}");
             result = new FBResult("{\"data\":[" + string.Join(",", data) + "]}");
         }
+        else if (method == Facebook.HttpMethod.GET && path.Length == 2 && path[1] == "picture" && (path[0] == AppId || users.ContainsKey(path[0])))
+        {
+            result = query.Contains("redirect=0")
+                ? new FBResult("{\"data\":{\"url\":\"https://graph.facebook.com/" + path[0] + "/picture\"}}")
+                : new FBResult("", texture: new Texture2D(100, 100) { name = "picture_" + path[0] });
+        }
         else result = new FBResult("{}", "Unsupported request: " + method + " " + query);
         Answer(callback, result);
     }
 
     public static void AppRequest(string message, OGActionType? actionType, string objectId, string[] to, string data = "", string title = "", FacebookDelegate callback = null)
     {
+        if (Unreachable(callback)) return;
         var picked = pickedFriends;
         pickedFriends = null;
         string text = picked == null || picked.Length == 0 ? "{\"cancelled\":true}"
@@ -99,9 +112,17 @@ public static class FB
     public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "", string linkDescription = "", string picture = "",
         string mediaSource = "", string actionName = "", string actionLink = "", string reference = "", Dictionary<string, string[]> properties = null, FacebookDelegate callback = null)
     {
+        if (Unreachable(callback)) return;
         posts.Add(linkCaption);
         Engine.Out.WriteLine("Facebook post: " + linkName + " |" + linkCaption + " | " + link + " | " + picture);
         Answer(callback, new FBResult("{\"id\":\"post" + posts.Count + "\"}"));
+    }
+
+    static bool Unreachable(FacebookDelegate callback)
+    {
+        if (Application.internetReachability != NetworkReachability.NotReachable) return false;
+        Answer(callback, new FBResult("{\"cancelled\":true}", "Network unreachable"));
+        return true;
     }
 
     static void Answer(FacebookDelegate callback, FBResult result)

@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plug-in: a sign-in stand-in whose views print what
-// UnityEngine.Social recorded (achievements reported, scores posted).
+// UnityEngine.Social recorded (achievements reported, the scores posted to the board shown).
 using System.Linq;
 using UnityEngine;
 
@@ -26,7 +26,7 @@ namespace GooglePlayGames
 
         public void ShowLeaderboardUI(string leaderboardId)
         {
-            var scores = Social.scores.Select(s => s.Value).ToList();
+            var scores = Social.scores.Where(s => s.Key == leaderboardId).Select(s => s.Value).ToList();
             Engine.Out.WriteLine("Google Play leaderboard " + leaderboardId + ": " + (scores.Count == 0 ? "no scores" : "best " + scores.Max() + " of " + scores.Count + " scores"));
         }
     }

@@ -203,14 +203,14 @@ namespace UnityEngine
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            achievements[achievementID] = progress;
-            callback?.Invoke(true);
+            if (user.authenticated) achievements[achievementID] = progress;
+            callback?.Invoke(user.authenticated);
         }
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            scores.Add(new KeyValuePair<string, long>(board, score));
-            callback?.Invoke(true);
+            if (user.authenticated) scores.Add(new KeyValuePair<string, long>(board, score));
+            callback?.Invoke(user.authenticated);
         }
 
         sealed class LocalUser : ILocalUser
@@ -219,7 +219,7 @@ namespace UnityEngine
 
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = !Engine.declineNextSignIn;
+                authenticated = Engine.reachability != NetworkReachability.NotReachable && !Engine.declineNextSignIn;
                 Engine.declineNextSignIn = false;
                 callback?.Invoke(authenticated);
             }
