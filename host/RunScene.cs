@@ -219,6 +219,8 @@ static partial class Scenes
             var planet = Obj(t.Item1 + "_planet", null, typeof(SpriteRenderer), typeof(StarMovement));
             Picture(planet, t.Item1 + "_planet", 300, 300);
             planet.GetComponent<StarMovement>().offset = new Vector2(-5, -2);
+            // The planet's travel takes its theme's minute: it has crossed the screen by then.
+            planet.GetComponent<StarMovement>().travelTime = 60;
             Set(theme, "star", Prefab(planet));
             return theme;
         }).ToArray();

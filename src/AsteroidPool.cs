@@ -41,7 +41,7 @@ class AsteroidPool : MonoBehaviour
    	List<GameObject> availableAsteroid;
    	if (availableAsteroids.TryGetValue(prefab, out availableAsteroid))
    	{
-   	    if (availableAsteroid.Count > 0 && obj != null)
+   	    if (availableAsteroid.Count > 0)
    	    {
               obj = availableAsteroid[0];
               availableAsteroid.RemoveAt(0);

@@ -108,6 +108,11 @@ public class AsteroidSpawner : MonoBehaviour
 		spawnFrequency += 50;
 	}
 
+	void OnDestroy()
+	{
+		AsteroidThemeManager.OnFadeFinished -= Instance_OnFadeFinished;
+	}
+
 	/// <summary>
 	/// Now spawn rate whould be picked up randomly within a range.
 	/// </summary>

@@ -29,6 +29,7 @@ public class AsteroidThemeManager : MonoBehaviour
         instance = this;
 
         currentTheme = defaultTheme;
+        isThemeLooped = false;
     }
 
     void Start()
@@ -39,6 +40,11 @@ public class AsteroidThemeManager : MonoBehaviour
         
         AsteroidTheme.OnFadeFinished += new AsteroidThemeEventHandler(AsteroidTheme_OnFadeFinished);
         StartCoroutine(SlowUpdate());
+    }
+
+    void OnDestroy()
+    {
+        AsteroidTheme.OnFadeFinished -= AsteroidTheme_OnFadeFinished;
     }
 
     void AsteroidTheme_OnFadeFinished(System.Object source, AsteroidThemeEventArgs e)

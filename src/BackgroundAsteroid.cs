@@ -64,6 +64,11 @@ public class BackgroundAsteroid : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        AsteroidThemeManager.OnFadeFinished -= ChangeAsteroidSprite;
+    }
+
     void ChangeAsteroidSprite(object source, AsteroidThemeEventArgs e)
     {
         spriteChangePending = true;

@@ -205,7 +205,7 @@ public class Blackhole : MonoBehaviour
         // The outer loop only ends once the object is gone, so a destroy still pending at the end
         // of the frame is simply repeated.
         while (obj) {
-            while (timer < absorbingTime)
+            while (obj && timer < absorbingTime)
             {
                 if (obj)
                 {
@@ -220,8 +220,6 @@ public class Blackhole : MonoBehaviour
                     // reaching it before it is destroyed.
                     objTransform.localScale = Vector3.Lerp(objTransform.localScale, 0.01f * Vector3.one, timer * 0.1f);
                     timer += Time.deltaTime;
-
-                    yield return null;
                 }
 
                 yield return null;

@@ -228,9 +228,9 @@ public class BonusItem : MonoBehaviour
         FlashScreen.instance.Flash(Color.white, 1f, 0.5f);
 
         // Asteroid spawning pauses for 4 seconds outside boss fights, so the cleared screen stays
-        // empty for a moment.
+        // empty for a moment. The spawner runs the pause, so it outlasts this item.
         if (!GameMechanics.isBossFight)
-            StartCoroutine(holdAsteroidSpawn(4));
+            AsteroidSpawner.instance.StartCoroutine(holdAsteroidSpawn(4));
 
         tmpList.AddRange(FindObjectsOfType<Asteroid>().Select(a => a.gameObject));
         tmpList.AddRange(FindObjectsOfType<AsteroidHarmless>().Select(a => a.gameObject));

@@ -212,8 +212,9 @@ public abstract class Boss : MonoBehaviour
     /// <param name="damage"></param>
     public virtual void BossHit(float damage = 0.1f)
     {
-        // No guard against repeat hits after death, so HP can go below zero and BossDie can run
-        // again before destruction finishes.
+        // A boss already brought down takes no more hits before its destruction finishes.
+        if (HP <= 0)
+            return;
         HP -= damage;
         HPBar.GetComponent<HpBar>().setVisualHP(HP, baseHP);
 

@@ -7,6 +7,7 @@ public class ExplosionSmall : MonoBehaviour
         // Pitch varies ±10% so repeated small blasts sound different.
         GetComponent<AudioSource>().pitch = UnityEngine.Random.Range(0.9f, 1.1f);
         GetComponent<AudioSource>().Play();
-        Destroy(gameObject, GetComponent<AudioSource>().clip.length);
+        // A lower pitch plays the clip for longer, so the object waits for the slowed clip.
+        Destroy(gameObject, GetComponent<AudioSource>().clip.length / GetComponent<AudioSource>().pitch);
     }
 }

@@ -132,7 +132,7 @@ public class GameExtensions : MonoBehaviour {
     public static T GetRandomEnum<T>()
     {
         var A = Enum.GetValues(typeof(T));
-        T V = (T)A.GetValue(UnityEngine.Random.Range(0, A.Length-1));
+        T V = (T)A.GetValue(UnityEngine.Random.Range(0, A.Length));
         return V;
     }
     public static void AddBonusItem(string itemId)

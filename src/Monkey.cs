@@ -115,9 +115,12 @@ public class Monkey : MonoBehaviour
                     monkeyVoice.Play();
             }
         }
-        // Destroy happens at end of frame, so the lines below still run in this call.
-        if (!FindObjectOfType<Boss>().MonkeyAnchor)
+        // Without the boss or its anchor there is nothing to hold on to.
+        if (!boss || !boss.MonkeyAnchor)
+        {
             Destroy(gameObject);
+            yield break;
+        }
         trans.position = boss.MonkeyAnchor.position;
         
         StartCoroutine(CR_HoldBoss());

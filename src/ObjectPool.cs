@@ -40,7 +40,6 @@ public class ObjectPool : MonoBehaviour {
 		} else {
 			if (allowGrowth) {
 				GameObject obj = Instantiate (pooledObject);
-				pooledObjects.Add (obj);
 				return obj;
 			}
 		}

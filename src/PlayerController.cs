@@ -546,7 +546,6 @@ public class PlayerController : MonoBehaviour
             }
             yield return null;
             duration -= Time.deltaTime;
-            yield return null;
         }
         effect.GetComponent<ParticlesEffectController>().StopEmitting();
 
@@ -702,7 +701,7 @@ public class PlayerController : MonoBehaviour
     // Zap damage (laser), prevents player from moving and makes him unable to receive power ups.
     IEnumerator CR_Zap(float damage, float duration)
     {
-        // Both hooks are ignored and the velocity is cleared for the zap's duration. The
+        // Both hooks are ignored and the ship is held still for the zap's duration. The
         // one-argument overload uses the length of the prefab's sound clip as the duration.
         GameObject zapEffect = zapDamagePrefab.Spawn(PlayerController.instance.transform.position, Quaternion.identity, false);
         IgnoreHook(Evildrone.HookEnum.left);
@@ -710,8 +709,10 @@ public class PlayerController : MonoBehaviour
 
         zapEffect.transform.SetParent(trans);
         rb.velocity = Vector2.zero;
+        canMove = false;
         instance.Hit(damage);
         yield return new WaitForSeconds(duration);
+        canMove = true;
         StopIgnoringHooks();
         Destroy(zapEffect);
     }
@@ -744,7 +745,7 @@ public class PlayerController : MonoBehaviour
 
         // If animation went smooth, correct ship rotation
         if (transform.rotation.eulerAngles != Vector3.zero)
-            transform.Rotate(Vector3.zero);
+            transform.rotation = Quaternion.identity;
         // Re-arms the one-shot low-HP warning in Hit.
         playerLowHP_notify = false;
     }

@@ -30,7 +30,7 @@ public class StarMovement : MonoBehaviour
 
 		// x drifts left at speed×0.1 per second and y falls with time^1.2. At t = 5, speed 1.2 and
 		// rad 10, that gives x = 4.4 and y ≈ 9.17 before the offset.
-		if (timePassed < timePassed + travelTime)
+		if (timePassed < travelTime)
 		{
 			trans.position = new Vector3(
 				rad / 2 - timePassed * speed * 0.1f + offset.x,

@@ -5,10 +5,12 @@ using UnityEngine;
 public static class Vibration
 {
 
-#if UNITY_ANDROID
+#if UNITY_ANDROID && !UNITY_EDITOR
 	public static AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 	public static AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 	public static AndroidJavaObject vibrator = currentActivity.Call<AndroidJavaObject>("getSystemService", "vibrator");
+#else
+	public static AndroidJavaObject vibrator;
 #endif
 
 	public static void Vibrate()
@@ -51,7 +53,7 @@ public static class Vibration
 
 	private static bool isAndroid()
 	{
-#if UNITY_ANDROID
+#if UNITY_ANDROID && !UNITY_EDITOR
 		return true;
 #else
 		return false;

@@ -106,15 +106,33 @@ public class BossTests : GameTests
     }
 
     [Fact]
-    public void AHookThatReachesTheShipZapsAQuarterOfItsHp()
+    public void AnOwnedMonkeyWhoseBossFallsBeforeItHoldsOnGoesToo()
+    {
+        Play.Run(arrange: () => GameExtensions.AddBonusItem(StoreAsset.MONKEY_GOOD.ItemId));
+        AsteroidSpawner.instance.enabled = false;
+        BonusSpawner.instance.holdBonusSpawn = true;
+        var boss = Arrive();
+        Session.Seconds(6);
+        Assert.NotNull(Object.FindObjectOfType<Monkey>());
+        boss.BossHit(boss.GetHP());
+        Session.Seconds(5);
+        Assert.False(boss);
+        Assert.Null(Object.FindObjectOfType<Monkey>());
+    }
+
+    [Fact]
+    public void AHookThatReachesTheShipZapsAQuarterOfItsHp_AndHoldsItStillWhileTheZapLasts()
     {
         Play.Run();
         AsteroidSpawner.instance.enabled = false;
         Arrive();
         Session.Touch(new Vector2(100, 500), new Vector2(100, 500), 60);
         Assert.True(PlayerController.instance.transform.position.x < -1.2f);
-        Session.Seconds(6);
+        for (int frame = 0; frame < 6 * 60 && PlayerController.instance.HP == 1f; frame++) Session.Frames(1);
         Assert.Equal(0.75f, PlayerController.instance.HP, 3);
+        float x = PlayerController.instance.transform.position.x;
+        Session.Touch(new Vector2(980, 500), new Vector2(980, 500), 30);
+        Assert.Equal(x, PlayerController.instance.transform.position.x, 2);
     }
 
     [Fact]

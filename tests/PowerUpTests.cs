@@ -87,15 +87,26 @@ public class PowerUpTests : GameTests
     }
 
     [Fact]
-    public void TheNuclearBombDestroysEveryAsteroidOnScreen()
+    public void TheNuclearBombDestroysEveryAsteroidOnScreen_AndHoldsNewOnesForFourSeconds_EvenCaughtLateInItsLife()
     {
         Play.Run();
         AsteroidSpawner.instance.enabled = false;
+        BonusSpawner.instance.holdBonusSpawn = true;
         foreach (var x in new[] { -2f, 0f, 2f })
             GameStaticExtensions.Spawn(Asteroid(1), new Vector3(x, 3, 0), Quaternion.identity);
         Catch(Type.nuclearBomb);
         Assert.Empty(Object.FindObjectsOfType<Asteroid>());
         Assert.True(PlayerController.instance.isAlive);
+        Session.Seconds(4);
+        Assert.True(AsteroidSpawner.instance.enabled);
+
+        // Seven seconds of falling: the item's own ten seconds end before the four of the hold.
+        AsteroidSpawner.instance.enabled = false;
+        var bomb = Play.DropOnShip(Play.Bonus(Type.nuclearBomb), 17.5f);
+        Session.Seconds(7.5f);
+        Assert.False(bomb.GetComponent<Collider2D>().enabled);
+        Session.Seconds(4);
+        Assert.True(AsteroidSpawner.instance.enabled);
     }
 
     [Fact]

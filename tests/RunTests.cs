@@ -97,10 +97,11 @@ public class RunTests : GameTests
     }
 
     [Fact]
-    public void AfterAMinuteTheNextThemesAsteroidsAndPlanetTakeOver()
+    public void AfterAMinuteTheNextThemesAsteroidsAndPlanetTakeOver_TheLastThemeStays_TheNextRunStartsOver()
     {
         Play.Run();
         AsteroidSpawner.instance.enabled = false;
+        BonusSpawner.instance.holdBonusSpawn = true;
         Session.Seconds(58);
         Assert.Equal("theme_default", AsteroidThemeManager.GetCurrentTheme.name);
         Session.Seconds(2);
@@ -108,6 +109,28 @@ public class RunTests : GameTests
         Assert.NotNull(GameObject.Find("theme_dwarf_planet_planet(Clone)"));
         Session.Seconds(4);
         Assert.All(AsteroidSpawner.instance.obstacles, o => Assert.Equal(9, o.layer));
+
+        // No boss in this run: its fight would hold the themes' clock.
+        GameMechanics.instance.game_PlayerScore = 0;
+        Session.Seconds(58);
+        Assert.Equal("theme_s0103", AsteroidThemeManager.GetCurrentTheme.name);
+        Assert.Null(GameObject.Find("theme_dwarf_planet_planet(Clone)"));
+        GameMechanics.instance.game_PlayerScore = 0;
+        Session.Seconds(62);
+        Assert.Equal("theme_s0103", AsteroidThemeManager.GetCurrentTheme.name);
+
+        Session.Escape();
+        Session.Tap("btn_Exit");
+        Session.Tap("btn_ExitYes");
+        Session.Seconds(1);
+        Session.Tap("btn_Garage");
+        Session.Seconds(1);
+        Session.Tap("btn_Start");
+        Session.Seconds(1.5f);
+        AsteroidSpawner.instance.enabled = false;
+        BonusSpawner.instance.holdBonusSpawn = true;
+        Session.Seconds(60);
+        Assert.Equal("theme_dwarf_planet", AsteroidThemeManager.GetCurrentTheme.name);
     }
 }
 
