@@ -31,9 +31,8 @@ public class FBFriendShipsController : MonoBehaviour
 
     IEnumerator Start()
     {
-        // FBScore is read only after a one-second delay.
+        // FBScore is read only after a one-second delay, and once its scores have arrived.
         yield return new WaitForSeconds(1.0f);
-        InitializeData();
         StartCoroutine(CR_ManageScore());
         yield return null;
     }
@@ -41,8 +40,7 @@ public class FBFriendShipsController : MonoBehaviour
     void InitializeData()
     {
         availableIDs = new List<string>(FBScore.data.Count);
-        // avatars starts index-aligned with availableIDs but is never trimmed, so removals shift
-        // the pairing.
+        // avatars stays index-aligned with availableIDs: each removal takes both entries.
         avatars = new List<FBAvatar>(FBScore.data.Count);
         for (int i = 0; i < FBScore.UserIDs.Count; i++)
         {
@@ -69,6 +67,7 @@ public class FBFriendShipsController : MonoBehaviour
             timer += Time.deltaTime;
             yield return null;
         }
+        InitializeData();
 
         // Friends with a zero score never get a ship.
         for (int i = 0; i < availableIDs.Count; i++)
@@ -76,6 +75,7 @@ public class FBFriendShipsController : MonoBehaviour
             if (FBScore.data[availableIDs[i]].score == 0)
             {
                 availableIDs.RemoveAt(i);
+                avatars.RemoveAt(i);
                 i--;
             }
         }
@@ -89,6 +89,7 @@ public class FBFriendShipsController : MonoBehaviour
                 if (FBScore.data[availableIDs[i]].score == 0)
                 {
                     availableIDs.RemoveAt(i);
+                    avatars.RemoveAt(i);
                     i--;
                     continue;
                 }
@@ -106,8 +107,7 @@ public class FBFriendShipsController : MonoBehaviour
                         FriendShip _FriendShip = ship.GetComponent<FriendShip>();
                         FBScore.ScoreValue _Scores = FBScore.data[availableIDs[i]];
                         _FriendShip.Score = _Scores.score.ToString();
-                        // After removals the lists may not line up, and the ID check skips the
-                        // avatar rather than use the wrong one.
+                        // The ID check skips an avatar that is not this friend's.
                         if (availableIDs[i] == avatars[i].userID)
                         {
                             if (avatars[i].sprite != null)
@@ -117,6 +117,7 @@ public class FBFriendShipsController : MonoBehaviour
                         // No i-- here, so the entry that shifts into slot i is checked on the next
                         // frame.
                         availableIDs.RemoveAt(i);
+                        avatars.RemoveAt(i);
                     }
                 }
             }

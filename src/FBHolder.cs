@@ -57,7 +57,7 @@ public class FBHolder : MonoBehaviour {
     {
         if (FB.IsLoggedIn)
         {
-            if (FindObjectOfType<UIFacebookConnect>().gameObject)
+            if (FindObjectOfType<UIFacebookConnect>())
             {
                 FindObjectOfType<UIFacebookConnect>().GetComponent<PopupWindow>().CloseWindow();
             }
@@ -166,9 +166,9 @@ public class FBHolder : MonoBehaviour {
         Debug.Log("Result error: " + result.Error);
         Debug.Log("Result text: " + result.Text);
 
-        // Any reply whose text lacks "cancelled" counts as a sent invite and gives one free coin
-        // pack.
-        if (result.Text.ToString().IndexOf("cancelled") == -1)
+        // Any reply without an error whose text lacks "cancelled" counts as a sent invite and gives
+        // one free coin pack.
+        if (result.Error == null && result.Text.ToString().IndexOf("cancelled") == -1)
         {
             Debug.Log("You have invited some friends!");
             StoreAsset.COINS_FREE_PACK.Give(1);

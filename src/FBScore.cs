@@ -84,8 +84,7 @@ public class FBScore{
         public ScoreValue(string username, string score)
         {
             this.username = username;
-            // The score text must parse into Int16 range (-32768 to 32767), or Convert throws.
-            this.score = System.Convert.ToInt16(score);
+            this.score = System.Convert.ToInt32(score);
         }
         public override string ToString()
         {

@@ -26,7 +26,8 @@ public class PlayerCoinsAmount : MonoBehaviour {
 	/// </summary>
 	public void UpdateVisualBalance(int balance, int amountAdded)
 	{
-
+		// A newer balance replaces the count still running toward an older one.
+		StopAllCoroutines();
 		StartCoroutine(CR_UpdateVisualBalance(balance, amountAdded));
 	}
 

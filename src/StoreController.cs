@@ -184,9 +184,9 @@ public class StoreController : MonoBehaviour {
 
 	public void InviteFriendsCallback(FBResult result)
 	{
-		// The callback text is scanned for "cancelled" before it is parsed as JSON with a "to"
-		// list.
-		if (result.Text.ToString ().IndexOf ("cancelled") == -1) {
+		// A reply without an error is scanned for "cancelled" before it is parsed as JSON with a
+		// "to" list.
+		if (result.Error == null && result.Text.ToString ().IndexOf ("cancelled") == -1) {
 			Dictionary<string, object> d = MiniJSON.Json.Deserialize (result.Text) as Dictionary<string, object>;
 			List<object> recipiens = (List<object>)d ["to"];
 			int successInvites = 0;

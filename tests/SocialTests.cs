@@ -145,6 +145,7 @@ public class SocialTests : GameTests
         Play.Menu();
         FB.AddFriend("301", "Alice", 300);
         FB.AddFriend("302", "Bob", 40);
+        FB.AddFriend("303", "Carol", 40000);
         FB.scores["100001"] = 120;
         Session.Tap("socialButton");
         Session.Seconds(1);
@@ -158,6 +159,7 @@ public class SocialTests : GameTests
         Assert.NotNull(Object.FindObjectsOfType<FriendShip>().Single(f => f.Username == "Alice").Avatar);
         Assert.True(Play.Shows("High score! | 120"));
         Assert.False(Play.Shows("Bob"));
+        Assert.False(Play.Shows("Carol"));
     }
 
     [Fact]

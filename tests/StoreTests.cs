@@ -5,7 +5,7 @@ using Xunit;
 public class StoreTests : GameTests
 {
     [Fact]
-    public void AShipBoughtWithCoinsBecomesTheShipInUse()
+    public void AShipBoughtWithCoinsBecomesTheShipInUse_TheCoinsLabelEndsOnTheNewestBalance()
     {
         Play.Garage(coins: 2000);
         Play.Card(StoreAsset.SHIP4_GOOD);
@@ -17,6 +17,12 @@ public class StoreTests : GameTests
         Assert.Equal(4, PlayerPrefs.GetInt("shipType"));
         Assert.True(Play.Shows("[btn_Buy] (inactive) Active"));
         Assert.True(Play.Shows("coins: 500"));
+
+        // A big change counts in ten steps, a small one in fewer: the second ends first.
+        StoreAsset.COINS_CURRENCY.Give(1000);
+        StoreAsset.COINS_CURRENCY.Give(5);
+        Session.Seconds(1);
+        Assert.True(Play.Shows("coins: 1505"));
     }
 
     [Fact]

@@ -121,7 +121,7 @@ public static class FB
     static bool Unreachable(FacebookDelegate callback)
     {
         if (Application.internetReachability != NetworkReachability.NotReachable) return false;
-        Answer(callback, new FBResult("{\"cancelled\":true}", "Network unreachable"));
+        Answer(callback, new FBResult("{}", "Network unreachable"));
         return true;
     }
 

@@ -374,6 +374,15 @@ namespace UnityEngine
             return co;
         }
 
+        internal static void StopCoroutines(MonoBehaviour owner)
+        {
+            foreach (var co in coroutines.Where(co => ReferenceEquals(co.owner, owner)).ToList())
+            {
+                co.done = true;
+                coroutines.Remove(co);
+            }
+        }
+
         static void Advance(Coroutine co)
         {
             while (true)

@@ -104,6 +104,8 @@ namespace UnityEngine
         [NonSerialized] internal bool started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public sealed class GameObject : Object
