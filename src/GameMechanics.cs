@@ -439,6 +439,8 @@ public class GameMechanics : MonoBehaviour
 	{
 		if (GameObject.FindGameObjectWithTag("gui_menu") == null)
 		{
+			// Saved only when the menu opens, so unpause returns to the scale that was active then.
+			lastTimescale = Time.timeScale;
 
 			GameObject go = prefabMenuToDraw.Spawn(true);
 			if (go.gameObject.tag == "Garage")
@@ -456,8 +458,6 @@ public class GameMechanics : MonoBehaviour
 			}
 		}
 
-        // Saved only here, so unpause returns to the scale that was active when the menu opened.
-        lastTimescale = Time.timeScale;
 		Time.timeScale = 0f;
 	}
 

@@ -21,10 +21,10 @@ public class HUDFPS : MonoBehaviour
 
     void Update()
     {
-        timeleft -= Time.deltaTime;
+        timeleft -= Time.unscaledDeltaTime;
         // Each frame adds its instantaneous rate, scaled by timeScale. At timeScale 0 this adds 0,
         // so a paused game reads 0 FPS.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0;
         ++frames;
 
         // Interval ended - update GUI text and start new interval

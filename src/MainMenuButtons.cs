@@ -21,14 +21,12 @@ public class mainMenuButtons : MonoBehaviour
     {
         if (isFadeOut() && prefabToSpawn != null)
         {
-            // This object is created every frame while the condition holds, even when the case
-            // below does nothing more.
+            // The chosen screen is created once: the prefab is cleared below.
             var objToSpawn = Instantiate(prefabToSpawn).gameObject;
             switch (prefabToSpawn.name)
             {
                 case "btn_Play":
-                    // The flags make each screen open only once, even though this block keeps
-                    // running while the fade-out condition stays true.
+                    // The flags make each screen open only once.
                     if (!start_isActive)
                     {
                         // The spawned store object is checked for its "Garage" tag before the
@@ -53,6 +51,7 @@ public class mainMenuButtons : MonoBehaviour
                     }
                     break;
             }
+            prefabToSpawn = null;
         }
 
         if(Input.GetKeyDown(KeyCode.Escape))

@@ -98,6 +98,8 @@ public class MusicController: MonoBehaviour {
             while (audio.isPlaying)
             {
                 audio.volume = Mathf.Lerp(v, 0, t += Time.unscaledDeltaTime );
+                if (audio.volume == 0)
+                    audio.Stop();
                 yield return null;
             }
         }
@@ -124,6 +126,8 @@ public class MusicController: MonoBehaviour {
             while (audio.isPlaying)
             {
                 audio.volume = Mathf.Lerp(v, 0, t += Time.deltaTime );
+                if (audio.volume == 0)
+                    audio.Stop();
                 yield return null;
             }
         }

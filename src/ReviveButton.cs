@@ -80,7 +80,10 @@ public class ReviveButton : MonoBehaviour {
 			});
 		}
 		else
+		{
 			StartCoroutine(CR_CancelRevive());
+			GetComponent<PopupWindow>().CloseWindow();
+		}
 	}
 
 	private void RewardAfterVideo(ShowResult obj)

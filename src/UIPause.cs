@@ -39,7 +39,7 @@ public class UIPause : MonoBehaviour
         else { UIToggleMusic.isOn = false; }
 
         //show user score
-        UIScore.text = "Distance: " + Convert.ToInt16(GameMechanics.instance.GUI_PlayerScore.text);
+        UIScore.text = "Distance: " + Convert.ToInt32(GameMechanics.instance.GUI_PlayerScore.text);
 
         //show user coins
         UICoins.text = (StoreAsset.COINS_CURRENCY.GetBalance() + GameMechanics.instance.game_PlayerPoints).ToString();

@@ -31,6 +31,7 @@ public class bonusScoreController : MonoBehaviour
     public void updateGUIScore(string newValue, Vector3 positionToBeDrawn, bool isNegative = true)
     {
         UIText.color = new Color(1, 1, 1, 1);
+        colorA = 1;
         UIText.text = newValue;
 
         // Labels at or past a horizontal edge are pulled a quarter of their x back toward centre,
@@ -41,7 +42,7 @@ public class bonusScoreController : MonoBehaviour
         }
         else if (positionToBeDrawn.x <= -GameExtensions.cameraWidth)
         {
-            positionToBeDrawn = new Vector3(positionToBeDrawn.x + positionToBeDrawn.x / 4f, positionToBeDrawn.y, positionToBeDrawn.z);
+            positionToBeDrawn = new Vector3(positionToBeDrawn.x - positionToBeDrawn.x / 4f, positionToBeDrawn.y, positionToBeDrawn.z);
         }
         else if (positionToBeDrawn.y < -GameExtensions.cameraWidth * 2)
         {

@@ -55,6 +55,7 @@ public class BossTests : GameTests
         Assert.Contains(Object.FindObjectsOfType<BonusItem>(), b => b.bonusType == BonusItem.bonusItemType.coin);
         Session.Seconds(3);
         Assert.True(AsteroidSpawner.instance.enabled);
+        Assert.False(MusicController.instance.GetComponent<AudioSource>().isPlaying);
         Assert.True(GameMechanics.instance.game_PlayerPoints >= points + 2);
     }
 
@@ -75,7 +76,7 @@ public class BossTests : GameTests
     }
 
     [Fact]
-    public void AfterItsTimeTheBossRetreats_AndTheAsteroidsComeBack()
+    public void AfterItsTimeTheBossRetreats_AndTheAsteroidsComeBack_ItsMusicHasPlayedOnceBefore()
     {
         Play.Run();
         AsteroidSpawner.instance.enabled = false;
@@ -83,6 +84,7 @@ public class BossTests : GameTests
         var boss = Arrive();
         Session.Seconds(108);
         Assert.True(boss);
+        Assert.False(MusicController.instance.GetComponent<AudioSource>().isPlaying);
         Session.Seconds(8);
         Assert.False(boss);
         Assert.False(GameMechanics.isBossFight);

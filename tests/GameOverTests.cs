@@ -45,11 +45,13 @@ public class GameOverTests : GameTests
         Play.DropOnShip(Play.Bonus(BonusItem.bonusItemType.speedBoost));
         Session.Seconds(1.6f);
         Assert.Equal(2f, Time.timeScale);
+        GameMechanics.instance.game_PlayerScore = 40000;
+        Session.Seconds(0.1f);
         Session.Tap("btn_pause");
         Session.Seconds(0.5f);
         Assert.Equal(0f, Time.timeScale);
         Assert.False(Play.Shows("[btn_pause]"));
-        Assert.True(Play.Shows("Distance: "));
+        Assert.True(Play.Shows("Distance: 400"));
         Assert.False(PlayerController.instance.audioLoopEngine.isPlaying);
         Session.Tap("btn_Resume");
         Assert.Equal(2f, Time.timeScale);
@@ -100,17 +102,23 @@ public class GameOverTests : GameTests
     }
 
     [Fact]
-    public void ASkippedAdEndsTheRun()
+    public void ASkippedAdEndsTheRun_AsDoesReviveWithNoAdReady()
     {
-        Play.Run();
-        AsteroidSpawner.instance.enabled = false;
-        Die();
-        Advertisement.nextResult = ShowResult.Skipped;
-        Session.Tap("btn_Revive");
-        Session.Seconds(3);
-        Assert.False(PlayerController.instance);
-        Assert.True(Play.Shows("[btn_Garage] GARAGE"));
-        Assert.Equal("gameover_music", MusicController.instance.GetComponent<AudioSource>().clip.name);
+        foreach (bool ready in new[] { true, false })
+        {
+            Play.Run();
+            AsteroidSpawner.instance.enabled = false;
+            Die();
+            Advertisement.nextResult = ShowResult.Skipped;
+            Advertisement.ready = ready;
+            Session.Tap("btn_Revive");
+            Session.Seconds(3);
+            Assert.False(PlayerController.instance);
+            Assert.True(Play.Shows("[btn_Garage] GARAGE"));
+            Assert.False(Play.Shows("Watch a video to fly on?"));
+            Assert.Equal("gameover_music", MusicController.instance.GetComponent<AudioSource>().clip.name);
+            Play.NothingThrew();
+        }
     }
 
     [Fact]

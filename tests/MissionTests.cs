@@ -169,6 +169,25 @@ public class MissionTests : GameTests
     }
 
     [Fact]
+    public void ACowSpottedDuringThePauseCompletesTheCowMission_BackTwiceThenResumesTheRun()
+    {
+        Play.Mission("16", count: 24, progress: 96);
+        Play.StartRun();
+        Session.Seconds(10);
+        Session.Tap("btn_pause");
+        for (int second = 0; second < 120 && !Active.isCompleted; second++) Session.Seconds(1);
+        Assert.True(Active.isCompleted);
+        Session.Tap("btn_Close");
+        Session.Seconds(1);
+        Session.Escape();
+        Session.Seconds(1);
+        Assert.Equal(0f, Time.timeScale);
+        Session.Escape();
+        Session.Seconds(1);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
     public void ACowCrossingTheMenuCountsForTheCowMission()
     {
         Play.Mission("16");

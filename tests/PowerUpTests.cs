@@ -8,7 +8,7 @@ public class PowerUpTests : GameTests
     static GameObject Asteroid(int size) => AsteroidSpawner.instance.obstacles[size];
 
     [Fact]
-    public void AShieldBoughtInTheGarageDropsInTheRunAndStopsAnAsteroid()
+    public void AShieldBoughtInTheGarageDropsInTheRunAndStopsAsteroids()
     {
         Play.Garage(coins: 15);
         Session.Tap("category(Clone)#2");
@@ -36,6 +36,13 @@ public class PowerUpTests : GameTests
         Assert.Equal(1f, PlayerController.instance.HP);
         Assert.Empty(Object.FindObjectsOfType<Asteroid>());
         Assert.InRange(GameMechanics.instance.game_PlayerScore, score + 19, score + 21);
+
+        // One more past the screen's left edge: its +10 is drawn back toward the centre, on screen.
+        Session.Touch(new Vector2(100, 500), new Vector2(100, 500), 120);
+        var edge = GameStaticExtensions.Spawn(Asteroid(2), new Vector3(-3f, PlayerController.instance.transform.position.y + 2, 0), Quaternion.identity);
+        Session.Seconds(1);
+        Assert.False(edge);
+        Assert.InRange(bonusScoreController.Instance.transform.position.x, 0, Screen.width);
     }
 
     static void Catch(Type type)
