@@ -28,9 +28,6 @@ public class Mission10 : Mission
         {
             if (target.layer == 8 && !isCompleted)
             {
-                // Only the first matching kill after subscribing is counted, then the handler
-                // removes itself.
-                Rocket.OnEnemyHit -= MissionAction;
                 var currentProgress = LoadDataInt();
                 missionCurrentValue = currentProgress + 1;
                 SaveDataInt((int)missionCurrentValue);

@@ -24,11 +24,9 @@ public class Mission12 : Mission
     {
         if (target.tag == "asteroid" || target.tag == "asteroid_large")
         {
-            // Only a layer 10 asteroid counts, and only the first one after subscribing before the
-            // handler removes itself.
+            // Only a layer 10 asteroid counts.
             if (target.layer == 10 && !isCompleted)
             {
-                Rocket.OnEnemyHit -= MissionAction;
                 var currentProgress = LoadDataInt();
                 missionCurrentValue = currentProgress + 1;
                 SaveDataInt((int)missionCurrentValue);

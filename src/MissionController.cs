@@ -176,9 +176,8 @@ public class MissionController : MonoBehaviour {
     public bool isExpired()
     {
         dataMaster.Load();
-        // The countdown has expired only when hours, minutes and seconds are all zero or below.
-        // The Days component is not checked.
-        if (dataMaster.timeDifference.Hours <= 0)
+        // The countdown has expired only when days, hours, minutes and seconds are all zero or below.
+        if (dataMaster.timeDifference.Days <= 0 && dataMaster.timeDifference.Hours <= 0)
         {
             if (dataMaster.timeDifference.Minutes <= 0)
             {
@@ -218,10 +217,8 @@ public class MissionController : MonoBehaviour {
         // is created.
         if (RewardWindowDisplayedTimes() == 0)
         {
+            // The window's own controller gives the reward in its Start.
             MissionRewardWindowPrefab.Spawn(true);
-            // The window's own controller also gives the reward in its Start, so coins are granted
-            // from both places.
-            StoreAsset.COINS_CURRENCY.Give(ActiveMission.Reward);
             IncrementRewardWindowDisplayedTimes();
         }
     }

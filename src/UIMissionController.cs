@@ -161,7 +161,8 @@ public class UIMissionController : MonoBehaviour
                     Timer = "00:00:00";
                     GetComponent<PopupWindow>().CloseWindow();
                 }
-                Timer = MissionController.Instance.dataMaster.timeDifference.ToString().Split('.')[0];
+                else
+                    Timer = MissionController.Instance.dataMaster.timeDifference.ToString().Split('.')[0];
 
                 //if comics panel is active, set this panel behind it
                 if (ComicsController.Instance != null)

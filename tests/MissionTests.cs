@@ -110,12 +110,17 @@ public class MissionTests : GameTests
         Check("14", () => { Play.DropOnShip(AsteroidSpawner.instance.asteroidHarmless, 1f); Session.Seconds(1); }, 1);
         Check("21", () => { Play.DropOnShip(CoinSpawner.Instance.pointsRewardPrefab); Session.Seconds(1); }, 1);
         Check("22", () => { Play.DropOnShip(Play.Bonus(Type.nuclearBomb)); Session.Seconds(1); }, 1);
-        Check("10", () =>
-        {
-            GameStaticExtensions.Spawn(AsteroidSpawner.instance.obstacles[1], new Vector3(0, 1, 0), Quaternion.identity);
-            Play.DropOnShip(Play.Bonus(Type.bonusRockets));
-            Session.Seconds(3);
-        }, 1);
+
+        // Every rocket kill counts, not only the first of a launch.
+        Play.Mission("10");
+        Play.StartRun();
+        foreach (var x in new[] { -2f, 0f, 2f })
+            GameStaticExtensions.Spawn(AsteroidSpawner.instance.obstacles[1], new Vector3(x, 3, 0), Quaternion.identity);
+        Play.DropOnShip(Play.Bonus(Type.bonusRockets));
+        Session.Seconds(3);
+        int killed = 3 - UnityEngine.Object.FindObjectsOfType<Asteroid>().Length;
+        Assert.True(killed >= 2);
+        Assert.Equal(killed, PlayerPrefs.GetInt("MissionDataInt"));
     }
 
     [Fact]
