@@ -92,8 +92,8 @@ public class BossTests : GameTests
         Assert.True(AsteroidSpawner.instance.enabled);
     }
 
-    [Fact]
-    public void AnOwnedMonkeyFliesToTheFirstBossAndBlowsUpNinetyPercentOfItsHp()
+    /// <summary>A run with a monkey owned, at its boss once the monkey has come.</summary>
+    static Boss MonkeyFight()
     {
         Play.Run(arrange: () => GameExtensions.AddBonusItem(StoreAsset.MONKEY_GOOD.ItemId));
         AsteroidSpawner.instance.enabled = false;
@@ -101,6 +101,13 @@ public class BossTests : GameTests
         var boss = Arrive();
         Session.Seconds(6);
         Assert.NotNull(Object.FindObjectOfType<Monkey>());
+        return boss;
+    }
+
+    [Fact]
+    public void AnOwnedMonkeyFliesToTheFirstBossAndBlowsUpNinetyPercentOfItsHp()
+    {
+        var boss = MonkeyFight();
         Assert.Equal(0, GameExtensions.GetPowerUpItemAmount(StoreAsset.MONKEY_GOOD.ItemId));
         Session.Seconds(8);
         Assert.Null(Object.FindObjectOfType<Monkey>());
@@ -110,12 +117,7 @@ public class BossTests : GameTests
     [Fact]
     public void AnOwnedMonkeyWhoseBossFallsBeforeItHoldsOnGoesToo()
     {
-        Play.Run(arrange: () => GameExtensions.AddBonusItem(StoreAsset.MONKEY_GOOD.ItemId));
-        AsteroidSpawner.instance.enabled = false;
-        BonusSpawner.instance.holdBonusSpawn = true;
-        var boss = Arrive();
-        Session.Seconds(6);
-        Assert.NotNull(Object.FindObjectOfType<Monkey>());
+        var boss = MonkeyFight();
         boss.BossHit(boss.GetHP());
         Session.Seconds(5);
         Assert.False(boss);

@@ -146,29 +146,17 @@ public class GameOverTests : GameTests
         }
     }
 
-    static void ExitARun()
-    {
-        Session.Escape();
-        Session.Tap("btn_Exit");
-        Session.Tap("btn_ExitYes");
-        Session.Seconds(1);
-        Session.Tap("btn_Garage");
-        Session.Seconds(1);
-        Session.Tap("btn_Start");
-        Session.Seconds(1.5f);
-    }
-
     [Fact]
     public void EveryFifthGameOverShowsAnAd_UnlessNoAdsIsOwned()
     {
         Play.Run();
-        for (int run = 1; run <= 4; run++) ExitARun();
+        for (int run = 1; run <= 4; run++) Play.ExitARun();
         Assert.Empty(Advertisement.shown);
-        ExitARun();
+        Play.ExitARun();
         Assert.Single(Advertisement.shown);
 
         StoreAsset.NO_ADS_LTVG.Give(1);
-        for (int run = 1; run <= 5; run++) ExitARun();
+        for (int run = 1; run <= 5; run++) Play.ExitARun();
         Assert.Single(Advertisement.shown);
     }
 }

@@ -90,6 +90,19 @@ static class Play
         Session.Seconds(seconds);
     }
 
+    /// <summary>Exits the run from the pause and starts the next one from the garage.</summary>
+    public static void ExitARun()
+    {
+        Session.Escape();
+        Session.Tap("btn_Exit");
+        Session.Tap("btn_ExitYes");
+        Session.Seconds(1);
+        Session.Tap("btn_Garage");
+        Session.Seconds(1);
+        Session.Tap("btn_Start");
+        Session.Seconds(1.5f);
+    }
+
     /// <summary>Drops one of the run's own prefabs just above the ship, so it falls onto it.</summary>
     public static GameObject DropOnShip(GameObject prefab, float height = 1.2f)
     {

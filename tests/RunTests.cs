@@ -119,14 +119,7 @@ public class RunTests : GameTests
         Session.Seconds(62);
         Assert.Equal("theme_s0103", AsteroidThemeManager.GetCurrentTheme.name);
 
-        Session.Escape();
-        Session.Tap("btn_Exit");
-        Session.Tap("btn_ExitYes");
-        Session.Seconds(1);
-        Session.Tap("btn_Garage");
-        Session.Seconds(1);
-        Session.Tap("btn_Start");
-        Session.Seconds(1.5f);
+        Play.ExitARun();
         AsteroidSpawner.instance.enabled = false;
         BonusSpawner.instance.holdBonusSpawn = true;
         Session.Seconds(60);
