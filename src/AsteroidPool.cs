@@ -53,7 +53,7 @@ class AsteroidPool : MonoBehaviour
               busyAsteroids.Add(obj, prefab);
               return obj;
            }
-           obj = Instantiate(prefab, position, rotation) as GameObject;
+           obj = Instantiate(prefab, position, rotation);
            busyAsteroids.Add(obj, prefab);
            return obj;
        }
@@ -61,7 +61,7 @@ class AsteroidPool : MonoBehaviour
        // indexes it directly.
        availableAsteroids.Add(prefab, new List<GameObject>());
         
-       obj = Instantiate(prefab, position, rotation) as GameObject;
+       obj = Instantiate(prefab, position, rotation);
     
        busyAsteroids.Add(obj, prefab);
        return obj;

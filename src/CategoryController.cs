@@ -94,7 +94,7 @@ public class CategoryController : MonoBehaviour {
 		//preload category buttons
 		for(int i = 0; i < categoriesCount; i++)
 		{
-			GameObject item = (GameObject)Instantiate(CategoryItemPrefab);
+			GameObject item = Instantiate(CategoryItemPrefab);
 			item.transform.SetParent(transform, false);
 
 			VirtualCategory category = new StoreAsset().GetCategories()[i];

@@ -9,9 +9,9 @@ public class ControllingCameraAspectScript : MonoBehaviour
             // The ratio is rounded to two decimals, so magicRatio is the actual aspect over the
             // rounded one and sits near 1. 1920x1080 gives exactly 1 and a full-screen rect.
             Vector2 deviceRatio = AspectRatioGenerator.GetAspectRatio(Screen.width, Screen.height);
-            float x1 = deviceRatio.x / deviceRatio.y;
-            float y1 = (float)Screen.width / (float)Screen.height;
-            float magicRatio = y1 / x1;
+            float roundedRatio = deviceRatio.x / deviceRatio.y;
+            float screenRatio = (float)Screen.width / Screen.height;
+            float magicRatio = screenRatio / roundedRatio;
 
             Camera cam = GetComponent<Camera>();
 

@@ -36,7 +36,7 @@ public static class GameStaticExtensions
 
     public static GameObject Spawn(this GameObject g, bool isCanvasObject = false)
     {
-        var obj = UnityEngine.Object.Instantiate(g) as GameObject;
+        var obj = UnityEngine.Object.Instantiate(g);
         if (isCanvasObject)
         {
             // Passing false keeps the prefab's local layout under the canvas instead of its world
@@ -48,7 +48,7 @@ public static class GameStaticExtensions
 
     public static GameObject Spawn(this GameObject g, Vector3 position, Quaternion rotation, bool isCanvasObject = false)
     {
-        var obj = UnityEngine.Object.Instantiate(g) as GameObject;
+        var obj = UnityEngine.Object.Instantiate(g);
 
         obj.transform.position = position;
         obj.transform.rotation = rotation;
@@ -61,7 +61,7 @@ public static class GameStaticExtensions
 
     public static GameObject Spawn(this GameObject g, Transform parentTransform)
     {
-        var obj = UnityEngine.Object.Instantiate(g) as GameObject;
+        var obj = UnityEngine.Object.Instantiate(g);
         obj.transform.position = g.transform.position;
         obj.transform.rotation = g.transform.rotation;
         // Parenting with false reuses the prefab's position and rotation as local values under the

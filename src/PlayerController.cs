@@ -162,7 +162,7 @@ public class PlayerController : MonoBehaviour
         StartCoroutine(CR_ResetCollider());
 
         // Get UI HP component 
-        GUI_playerHP = (GameObject)PlayerController.instance.UIPlayerHpPrefab.Spawn(true);
+        GUI_playerHP = PlayerController.instance.UIPlayerHpPrefab.Spawn(true);
         GUI_playerHP.GetComponent<HpBar>().target = transform;
 
 
@@ -403,7 +403,7 @@ public class PlayerController : MonoBehaviour
         }
         else
         {
-            GUI_playerHP = (GameObject)Instantiate(UIPlayerHpPrefab);
+            GUI_playerHP = Instantiate(UIPlayerHpPrefab);
             GUI_playerHP.transform.SetParent(GameObject.FindWithTag("Canvas").transform, false);
             GUI_playerHP.GetComponent<HpBar>().target = gameObject.transform;
         }

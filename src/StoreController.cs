@@ -105,7 +105,7 @@ public class StoreController : MonoBehaviour {
 		}
 
 		//Create new item
-		currentItemFrame = (GameObject)GameStaticExtensions.Spawn (storeFrameItemPrefab, transform);
+		currentItemFrame = GameStaticExtensions.Spawn (storeFrameItemPrefab, transform);
 		currentItems = StoreAsset.GetCategoryItems(category);
 		currentItemFrame.GetComponent<StoreItem>().LoadItemData(currentItems[itemIndex]);
 

@@ -29,7 +29,7 @@ public class UIMissionController : MonoBehaviour
     /// This sets capacity only. Entries come from the serialized list and are matched to the
     /// category by sprite name.
     /// </summary>
-    public List<Sprite> categoryImages = new List<Sprite>((int)Enum.GetValues(typeof(Mission.CategoryType)).Length);
+    public List<Sprite> categoryImages = new List<Sprite>(Enum.GetValues(typeof(Mission.CategoryType)).Length);
 
     public string Header
     {
