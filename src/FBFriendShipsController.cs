@@ -104,9 +104,7 @@ public class FBFriendShipsController : MonoBehaviour
                         ship.transform.SetParent(transform, false);
                         // The player's own entry is labelled "High score!" instead of a name.
                         ship.GetComponent<FriendShip>().Username = availableIDs[i] == FB.UserId ? "High score!" : FBScore.data[availableIDs[i]].username;
-                        FriendShip _FriendShip = ship.GetComponent<FriendShip>();
-                        FBScore.ScoreValue _Scores = FBScore.data[availableIDs[i]];
-                        _FriendShip.Score = _Scores.score.ToString();
+                        ship.GetComponent<FriendShip>().Score = FBScore.data[availableIDs[i]].score.ToString();
                         // The ID check skips an avatar that is not this friend's.
                         if (availableIDs[i] == avatars[i].userID)
                         {

@@ -107,11 +107,11 @@ public class GameExtensions : MonoBehaviour {
 
         toDestroy.ForEach(g => Destroy(g.gameObject));
         
-        var bonuss = FindObjectsOfType(typeof(BonusItem));
-		foreach (BonusItem bonus in bonuss){gameObjectsInScene.Add(bonus.gameObject);}
+        var bonuses = FindObjectsOfType(typeof(BonusItem));
+		foreach (BonusItem bonus in bonuses){gameObjectsInScene.Add(bonus.gameObject);}
 
-		var iScraps = FindObjectsOfType(typeof(ScrapMetal));
-		foreach (ScrapMetal bonus in iScraps){gameObjectsInScene.Add(bonus.gameObject);}
+		var scraps = FindObjectsOfType(typeof(ScrapMetal));
+		foreach (ScrapMetal scrap in scraps){gameObjectsInScene.Add(scrap.gameObject);}
         
 
         for (int i = 0; i < gameObjectsInScene.Count; i++){Destroy(gameObjectsInScene[i]);}
@@ -131,9 +131,8 @@ public class GameExtensions : MonoBehaviour {
     /// <typeparam name="T">The 1st type parameter.</typeparam>
     public static T GetRandomEnum<T>()
     {
-        var A = Enum.GetValues(typeof(T));
-        T V = (T)A.GetValue(UnityEngine.Random.Range(0, A.Length));
-        return V;
+        var values = Enum.GetValues(typeof(T));
+        return (T)values.GetValue(UnityEngine.Random.Range(0, values.Length));
     }
     public static void AddBonusItem(string itemId)
     {

@@ -194,7 +194,7 @@ public class GameMechanics : MonoBehaviour
                 {
                     spawnedBossesCounter = 0;
                 }
-                GameObject boss = bosses[spawnedBossesCounter++].Spawn();
+                bosses[spawnedBossesCounter++].Spawn();
             }
             yield return null;
         }

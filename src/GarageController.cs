@@ -115,7 +115,7 @@ public class GarageController : MonoBehaviour
 				// When logged in, the best score arrives later through the event and replaces the
 				// 0 passed below.
 				if(FB.IsLoggedIn) {
-					FBScore obj = new FBScore ();
+					new FBScore ();
 					FBScore.OnScoreDataLoaded += fbScoreLoadedDelegate;
 				}else{
 					FBscore = GameExtensions.GetPlayerScore (true);

@@ -132,7 +132,6 @@ public class mainMenuButtons : MonoBehaviour
     //  and going to garage
     bool isFadeOut()
     {
-        bool result = false;
         int animCount = 0;
         var btns = GameObject.FindGameObjectsWithTag("menu_button");
         for (int i = 0; i < btns.Length; i++)
@@ -145,10 +144,8 @@ public class mainMenuButtons : MonoBehaviour
                     continue;
                 }
             }
-            result = false;
         }
-        result = (animCount == btns.Length) ? true : false;
-        return result;
+        return animCount == btns.Length;
     }
 
     //sets the animation params of a fading out

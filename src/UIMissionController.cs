@@ -102,9 +102,7 @@ public class UIMissionController : MonoBehaviour
         {
             // Expects the setter's format, e.g. "Progress: 40%" yields "40". The +2 skips the
             // colon and the following space.
-            string s = progressLabel.text.Substring(progressLabel.text.IndexOf(':') + 2).Split('%')[0].Trim();
-
-            return s;
+            return progressLabel.text.Substring(progressLabel.text.IndexOf(':') + 2).Split('%')[0].Trim();
         }
         set
         {

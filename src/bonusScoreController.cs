@@ -49,8 +49,7 @@ public class bonusScoreController : MonoBehaviour
             positionToBeDrawn = Vector3.zero;
         }
 
-        Vector3 v = Camera.main.WorldToScreenPoint(positionToBeDrawn);
-        rectTrans.transform.position = v;
+        rectTrans.transform.position = Camera.main.WorldToScreenPoint(positionToBeDrawn);
 
         this.isNegative = isNegative;
     }
