@@ -9,8 +9,8 @@ public class Hint : MonoBehaviour {
 
     public Sprite[] hints;
     public float timerDelay = 2f; //delay after wich the hint would appear
-    public float appearSpeed = 1.200000f; //speed of a hint's appearing
-    public float disappearSpeed = 1.200000f; //speed of a hint's disappearing
+    public float appearSpeed = 1.2f; //speed of a hint's appearing
+    public float disappearSpeed = 1.2f; //speed of a hint's disappearing
     public float lifeTime = 2f; //hint life time is sum of a hint's: appeating + disappearing + appeared all the way
     public float scaleMultiplier = 8f; //an UI element scale multiplier (for different display size)
 
